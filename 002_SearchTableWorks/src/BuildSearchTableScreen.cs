@@ -40,7 +40,7 @@ namespace SearchTableWorks
             DialogResult = DialogResult.Abort;
 
             // Checked before any control or manager is created.
-            if (!File.Exists(databaseFileName))
+            if (!System.IO.File.Exists(databaseFileName))
                 throw new FileNotFoundException();
 
             _dbPath = databaseFileName; 
