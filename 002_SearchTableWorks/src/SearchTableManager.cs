@@ -88,6 +88,7 @@ namespace SearchTableWorks
             [(ProductParts.Accessory, SearchCategories.Number)] = "c.Number",
             [(ProductParts.Accessory, SearchCategories.Picture)] = "c.Picture",
             [(ProductParts.Accessory, SearchCategories.AccessoryType)] = "c.AccessoryType",
+            [(ProductParts.Accessory, SearchCategories.FluxCorrectionFactor)] = "c.FluxCorrectionFactor",
             [(ProductParts.Accessory, SearchCategories.AdditionalInfo)] = "COALESCE((SELECT group_concat(Key || '=' || Value, ';') FROM AdditionalInfo WHERE AccessoryId = c.Id), '')",
             [(ProductParts.AccessoryCombi, SearchCategories.NodeId)] = "k.Id",
             [(ProductParts.AccessoryCombi, SearchCategories.Accessories)] = "(SELECT group_concat(AccessoryId, ',') FROM AccessoryCombiItem WHERE CombiId = k.Id)",

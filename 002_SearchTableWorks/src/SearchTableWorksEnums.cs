@@ -51,6 +51,7 @@ namespace SearchTableWorksEnums
         Socket,
         Color,
         AccessoryType,
+        FluxCorrectionFactor,
         Accessories
     }
 

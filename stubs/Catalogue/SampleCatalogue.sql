@@ -26,7 +26,7 @@ CREATE TABLE Lamp (Id INTEGER PRIMARY KEY, Name TEXT, Flux REAL, Power REAL, Col
     LampType TEXT, Socket TEXT, Color TEXT);
 CREATE TABLE Equipment (Id INTEGER PRIMARY KEY, LeoId INTEGER, LampId INTEGER, LampCount INTEGER, TotalLoad REAL, SortNo INTEGER);
 -- Accessories (profiles, covers) and their combinations for an article.
-CREATE TABLE Accessory (Id INTEGER PRIMARY KEY, Name TEXT, Number TEXT, Picture INTEGER, AccessoryType TEXT);
+CREATE TABLE Accessory (Id INTEGER PRIMARY KEY, Name TEXT, Number TEXT, Picture INTEGER, AccessoryType TEXT, FluxCorrectionFactor REAL);
 CREATE TABLE AccessoryCombi (Id INTEGER PRIMARY KEY, ArticleId INTEGER);
 CREATE TABLE AccessoryCombiItem (CombiId INTEGER, AccessoryId INTEGER);
 -- Modifications of an article by an accessory combination: ReferenceNodeId is the changed light
@@ -987,7 +987,7 @@ INSERT INTO Equipment VALUES
  (1011, 101, 1, 1, 22, 1), (1012, 101, 2, 1, 22, 2), (1013, 101, 3, 1, 24, 3), (1021, 102, 4, 1, 33, 1),
  (1031, 103, 5, 1, 16, 1), (1041, 104, 6, 1, 38, 1), (1051, 105, 7, 1, 53, 1), (1061, 106, 8, 1, 10, 1);
 
-INSERT INTO Accessory VALUES (301, 'Profile P16', 'AC-P16', 16, 'Profile'), (302, 'Cover opal', 'AC-C16', 17, 'Cover');
+INSERT INTO Accessory VALUES (301, 'Profile P16', 'AC-P16', 16, 'Profile', 0.9), (302, 'Cover opal', 'AC-C16', 17, 'Cover', 0.8);
 INSERT INTO AccessoryCombi VALUES (401, 6), (402, 6);
 INSERT INTO AccessoryCombiItem VALUES (401, 301), (402, 301), (402, 302);
 INSERT INTO Modification VALUES (501, 6, 401, 106), (502, 6, 402, -1), (503, 6, 0, 106), (504, 6, 0, 0);

@@ -216,45 +216,51 @@ namespace Stubs.Photometry
             return Intensities[nearest];
         }
 
-        /// <summary>
-        /// A plain polar diagram as JPEG bytes: C0-C180 solid, C90-C270 dashed, nadir at the bottom.
-        /// </summary>
+        /// <summary>The polar diagram of PolarDiagram as JPEG bytes.</summary>
         public byte[] PolarDiagramJpeg(int width, int height)
         {
-            using (var bitmap = new Bitmap(Math.Max(width, 32), Math.Max(height, 32)))
+            using (var bitmap = PolarDiagram(width, height, 1, IsAbsolute ? "cd" : "cd/klm"))
+            using (var stream = new MemoryStream())
             {
-                using (var graphics = Graphics.FromImage(bitmap))
-                {
-                    graphics.SmoothingMode = SmoothingMode.AntiAlias;
-                    graphics.Clear(Color.White);
-                    var centre = new PointF(bitmap.Width / 2f, bitmap.Height / 2f);
-                    var radius = Math.Min(bitmap.Width, bitmap.Height) / 2f - 4;
-                    var max = Intensities.SelectMany(p => p).DefaultIfEmpty(0).Max();
-                    using (var grid = new Pen(Color.LightGray))
-                    {
-                        for (var ring = 1; ring <= 4; ring++)
-                            graphics.DrawEllipse(grid, centre.X - radius * ring / 4, centre.Y - radius * ring / 4, radius * ring / 2, radius * ring / 2);
-                        graphics.DrawLine(grid, centre.X - radius, centre.Y, centre.X + radius, centre.Y);
-                        graphics.DrawLine(grid, centre.X, centre.Y - radius, centre.X, centre.Y + radius);
-                    }
-                    if (max > 0)
-                    {
-                        using (var solid = new Pen(Color.Red, 2))
-                        using (var dashed = new Pen(Color.Blue, 2) { DashStyle = DashStyle.Dash })
-                        {
-                            DrawCurve(graphics, solid, centre, radius / max, Plane(0), Plane(180));
-                            DrawCurve(graphics, dashed, centre, radius / max, Plane(90), Plane(270));
-                        }
-                    }
-                    using (var font = new Font(FontFamily.GenericSansSerif, 8))
-                        graphics.DrawString($"{max:0} cd/klm", font, Brushes.Black, 2, 2);
-                }
-                using (var stream = new MemoryStream())
-                {
-                    bitmap.Save(stream, ImageFormat.Jpeg);
-                    return stream.ToArray();
-                }
+                bitmap.Save(stream, ImageFormat.Jpeg);
+                return stream.ToArray();
             }
+        }
+
+        /// <summary>
+        /// A plain polar diagram: C0-C180 solid, C90-C270 dashed, nadir at the bottom, the
+        /// intensities multiplied by the scale and the largest written in the unit.
+        /// </summary>
+        public Bitmap PolarDiagram(int width, int height, double scale, string unit)
+        {
+            var bitmap = new Bitmap(Math.Max(width, 32), Math.Max(height, 32));
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.SmoothingMode = SmoothingMode.AntiAlias;
+                graphics.Clear(Color.White);
+                var centre = new PointF(bitmap.Width / 2f, bitmap.Height / 2f);
+                var radius = Math.Min(bitmap.Width, bitmap.Height) / 2f - 4;
+                var max = Intensities.SelectMany(p => p).DefaultIfEmpty(0).Max();
+                using (var grid = new Pen(Color.LightGray))
+                {
+                    for (var ring = 1; ring <= 4; ring++)
+                        graphics.DrawEllipse(grid, centre.X - radius * ring / 4, centre.Y - radius * ring / 4, radius * ring / 2, radius * ring / 2);
+                    graphics.DrawLine(grid, centre.X - radius, centre.Y, centre.X + radius, centre.Y);
+                    graphics.DrawLine(grid, centre.X, centre.Y - radius, centre.X, centre.Y + radius);
+                }
+                if (max > 0)
+                {
+                    using (var solid = new Pen(Color.Red, 2))
+                    using (var dashed = new Pen(Color.Blue, 2) { DashStyle = DashStyle.Dash })
+                    {
+                        DrawCurve(graphics, solid, centre, radius / max, Plane(0), Plane(180));
+                        DrawCurve(graphics, dashed, centre, radius / max, Plane(90), Plane(270));
+                    }
+                }
+                using (var font = new Font(FontFamily.GenericSansSerif, 8))
+                    graphics.DrawString($"{max * scale:0} {unit}", font, Brushes.Black, 2, 2);
+            }
+            return bitmap;
         }
 
         private void DrawCurve(Graphics graphics, Pen pen, PointF centre, double scale, double[] left, double[] right)

@@ -11,6 +11,9 @@ namespace Structure
     public class Article
     {
         public int ID { get; set; }
+        /// <summary>The manufacturer's name, and the language the luminaire was read for.</summary>
+        public string Manufacturer { get; set; }
+        public int LanguageId { get; set; }
         /// <summary>The luminaire body geometry first.</summary>
         public List<Geometry> Geometries { get; set; } = new List<Geometry>();
         public List<GeometryCombi> GeometryCombis { get; set; } = new List<GeometryCombi>();

@@ -140,7 +140,7 @@ namespace PremiumPlugInTemplate.Repository
         {
             // Throws InvalidOperationException when no group holds the id. If several groups hold
             // it, the first one found wins.
-            return Groups.First(x => x.Value.Elements.ContainsKey(id)).Value.Elements[id];
+            return Groups.First(x => x.Value.Elements.ContainsKey(id.ToString())).Value.Elements[id.ToString()];
         }
 
         #region SEND TO DIALUX
@@ -292,6 +292,11 @@ namespace PremiumPlugInTemplate.Repository
             if (file == null) return null;
 
             return GetLightDist(file, size);
+        }
+
+        public byte[] GetLightDist(Structure.File file, int size)
+        {
+            return GetLightDist(file, new PolarLdcSettings { Width = size, Height = size });
         }
 
         private byte[] GetLightDist(Structure.File file, PolarLdcSettings settings)

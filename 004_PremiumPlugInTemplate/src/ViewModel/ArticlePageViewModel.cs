@@ -15,6 +15,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Article = Dial.PlugInComponents.Model.Article;
+using Equipment = Dial.PlugInComponents.Model.Equipment;
 
 namespace PremiumPlugInTemplate.ViewModel
 {

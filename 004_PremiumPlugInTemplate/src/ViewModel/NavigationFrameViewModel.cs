@@ -263,9 +263,9 @@ namespace PremiumPlugInTemplate.ViewModel
             var navigationFrameModelSubMenuItem = new NavigationFrameModel(null, element.Name, null)
             {
                 Parent = navigationFrameModel,
-                ClickCommand = new RelayCommand(param => LoadSubMenuViewModel(navigationFrameModelSubMenuItem)),
                 Height = _heightSubMenuItem
             };
+            navigationFrameModelSubMenuItem.ClickCommand = new RelayCommand(param => LoadSubMenuViewModel(navigationFrameModelSubMenuItem));
             
             // Base height 18: names over 45 characters get 54, names of 28 to 45 characters get
             // 36, shorter names stay 18.

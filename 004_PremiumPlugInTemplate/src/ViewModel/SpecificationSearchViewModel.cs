@@ -1,11 +1,7 @@
 using Dial.PlugInComponents.Model;
-using Dial.WindowsProcessing;
 using Force.DeepCloner;
 using Microsoft.Win32;
 using Ninject;
-using PhotometrySuite.Export.Spectrum;
-using PhotometrySuite.Gfx.Factory;
-using PhotometrySuite.Import.Sdpf;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
