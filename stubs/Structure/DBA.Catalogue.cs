@@ -88,7 +88,7 @@ namespace Structure
                 if (ldc != null)
                     photometry.Files.Add(ldc);
 
-                var equipments = Rows("SELECT e.Id, e.SortNo, e.TotalLoad, l.Id, l.Flux * e.LampCount, l.Power * e.LampCount FROM Equipment e JOIN Lamp l ON l.Id = e.LampId WHERE e.LeoId = @leo ORDER BY e.SortNo",
+                var equipments = Rows("SELECT e.Id, e.SortNo, e.TotalLoad, l.Id AS LampId, l.Flux * e.LampCount, l.Power * e.LampCount FROM Equipment e JOIN Lamp l ON l.Id = e.LampId WHERE e.LeoId = @leo ORDER BY e.SortNo",
                     "@leo", photometry.ID).Select(e => new GeometryCombi
                 {
                     ID = Convert.ToInt32(e[0]), SortNo = Convert.ToInt32(e[1]),
