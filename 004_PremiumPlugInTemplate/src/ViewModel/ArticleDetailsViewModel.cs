@@ -9,9 +9,7 @@ namespace PremiumPlugInTemplate.ViewModel
     /// </summary>
     public class ArticleDetailsViewModel : ViewModelBase
     {
-        public string ArticleName { get; }
         public string ArticleNumber { get; }
-        public string Description { get; }
         public string LampName { get; }
         public double Power { get; }
         public double Flux { get; }
@@ -26,9 +24,7 @@ namespace PremiumPlugInTemplate.ViewModel
 
         public ArticleDetailsViewModel(Article article, string lampName, double power, double flux, string colorTemperature, int colorIndex)
         {
-            ArticleName = article.Name;
             ArticleNumber = article.Number;
-            Description = article.DescriptionText;
             LampName = lampName;
             Power = power;
             Flux = flux;
