@@ -134,66 +134,78 @@ namespace Tests
         [Fact]
         public void RadioButtonsGiveThePhotometryTypeOnClosing()
         {
-            foreach (var (ies, ldt, expected) in new[] { (true, false, PhotometryType.Ies), (false, true, PhotometryType.Ldt), (false, false, PhotometryType.AutoSelect) })
+            Catalogue.OnUiThread(() =>
             {
-                using (var browser = new PhotometricFolderBrowser())
+                foreach (var (ies, ldt, expected) in new[] { (true, false, PhotometryType.Ies), (false, true, PhotometryType.Ldt), (false, false, PhotometryType.AutoSelect) })
                 {
-                    browser.Show();
-                    Control<RadioButton>(browser, "rdbLdt").Checked = ldt;
-                    Control<RadioButton>(browser, "rdbIes").Checked = ies;
-                    browser.Close();
-                    Assert.Equal(expected, browser.PhotometryType);
+                    using (var browser = new PhotometricFolderBrowser())
+                    {
+                        browser.Show();
+                        Control<RadioButton>(browser, "rdbLdt").Checked = ldt;
+                        Control<RadioButton>(browser, "rdbIes").Checked = ies;
+                        browser.Close();
+                        Assert.Equal(expected, browser.PhotometryType);
+                    }
                 }
-            }
+            });
         }
 
         [Fact]
         public void RelativePathIsRootedOnLeavingTheBox()
         {
-            using (var browser = new PhotometricFolderBrowser())
+            Catalogue.OnUiThread(() =>
             {
-                var box = Control<TextBox>(browser, "tbPath");
-                box.Text = "exports";
-                typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
-                Assert.Equal(Path.Combine(Directory.GetCurrentDirectory(), "exports"), browser.FolderPath);
-            }
+                using (var browser = new PhotometricFolderBrowser())
+                {
+                    var box = Control<TextBox>(browser, "tbPath");
+                    box.Text = "exports";
+                    typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+                    Assert.Equal(Path.Combine(Directory.GetCurrentDirectory(), "exports"), browser.FolderPath);
+                }
+            });
         }
 
         [Fact]
         public void RotationControlsAndValue()
         {
-            using (var hidden = new PhotometricFolderBrowser())
-                Assert.False(Control<NumericUpDown>(hidden, "LDCRotationNumeric").Visible);
-
-            using (var browser = new PhotometricFolderBrowser(true))
+            Catalogue.OnUiThread(() =>
             {
-                browser.Show();
-                var rotation = Control<NumericUpDown>(browser, "LDCRotationNumeric");
-                Assert.True(rotation.Visible);
-                Assert.Equal("LDC rotation around G0:", Control<Label>(browser, "LDCRotationLabel").Text);
-                Assert.Null(browser.RotationAroundG0);
-                rotation.Value = -12.5m;
-                Assert.Equal(-12.5, browser.RotationAroundG0);
-                browser.Close();
-            }
+                using (var hidden = new PhotometricFolderBrowser())
+                    Assert.False(Control<NumericUpDown>(hidden, "LDCRotationNumeric").Visible);
+
+                using (var browser = new PhotometricFolderBrowser(true))
+                {
+                    browser.Show();
+                    var rotation = Control<NumericUpDown>(browser, "LDCRotationNumeric");
+                    Assert.True(rotation.Visible);
+                    Assert.Equal("LDC rotation around G0:", Control<Label>(browser, "LDCRotationLabel").Text);
+                    Assert.Null(browser.RotationAroundG0);
+                    rotation.Value = -12.5m;
+                    Assert.Equal(-12.5, browser.RotationAroundG0);
+                    browser.Close();
+                }
+            });
         }
 
         [Fact]
         public void TextPropertiesReachTheControls()
         {
-            using (var browser = new PhotometricFolderBrowser())
+            Catalogue.OnUiThread(() =>
             {
-                Assert.Equal("Export format", browser.ExportFormatText);
-                Assert.Equal("OK", browser.OKText);
-                Assert.Equal("Cancel", browser.CancelText);
-                browser.TitleText = "Export photometry";
-                Assert.Equal(string.Empty, browser.TitleText);
-                browser.CancelText = "Abort";
-                Assert.Equal("Abort", Control<Button>(browser, "btnCancel").Text);
-                browser.Show();
-                Assert.Equal("Export photometry", browser.TitleText);
-                browser.Close();
-            }
+                using (var browser = new PhotometricFolderBrowser())
+                {
+                    Assert.Equal("Export format", browser.ExportFormatText);
+                    Assert.Equal("OK", browser.OKText);
+                    Assert.Equal("Cancel", browser.CancelText);
+                    browser.TitleText = "Export photometry";
+                    Assert.Equal(string.Empty, browser.TitleText);
+                    browser.CancelText = "Abort";
+                    Assert.Equal("Abort", Control<Button>(browser, "btnCancel").Text);
+                    browser.Show();
+                    Assert.Equal("Export photometry", browser.TitleText);
+                    browser.Close();
+                }
+            });
         }
     }
 

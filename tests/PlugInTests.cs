@@ -47,7 +47,7 @@ namespace Tests
             Access.DbFilePath = path;
             Access.Dba = (DBA)Call(Access, "InitDba", path);
             Access.Dba.OpenDBConnection();
-            Assert.True(new NewDatabaseSupport.NewDbSupporter(path, string.Empty, Configuration.SearchTableProfile).CheckAndBuildSearchTable(false, false));
+            Catalogue.OnUiThread(() => Assert.True(new NewDatabaseSupport.NewDbSupporter(path, string.Empty, Configuration.SearchTableProfile).CheckAndBuildSearchTable(false, false)));
             Call(Access, "InitArticleStructureGenerator");
         }
 
@@ -68,13 +68,13 @@ namespace Tests
             return kernel;
         }
 
-        /// <summary>Answers the next WinForms dialog the program opens, as a user would.</summary>
+        /// <summary>Answers the next modal WinForms dialog the program opens, as a user would.</summary>
         public static void Answer(Action<Form> answer)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
                 if (form == null)
                     return;
                 timer.Stop();
@@ -305,14 +305,16 @@ namespace Tests
         public void SaveAsUldWritesTheFileTheUserNames()
         {
             var file = Path.Combine(Shared.Folder, "chosen.uld");
-            PlugIn.Answer(dialog =>
+            Catalogue.OnUiThread(() =>
             {
-                var controls = dialog.Controls.Cast<Control>().ToList();
-                controls.Single(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*.")).Text = file;
-                ((Button)controls.Single(c => c is Button && c.Text == "Save")).PerformClick();
+                PlugIn.Answer(dialog =>
+                {
+                    var controls = dialog.Controls.Cast<Control>().ToList();
+                    controls.Single(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*.")).Text = file;
+                    ((Button)controls.Single(c => c is Button && c.Text == "Save")).PerformClick();
+                });
+                Shared.Access.SaveAsUld(Shared.Access.Articles[3]);
             });
-
-            Shared.Access.SaveAsUld(Shared.Access.Articles[3]);
 
             Assert.Equal("SB-2001", UldDocument.Parse(File.ReadAllText(file)).ArticleNumber);
         }
@@ -328,10 +330,13 @@ namespace Tests
                 ((Button)dialog.Controls.Find("btnOK", true).Single()).PerformClick();
             });
 
-            Choose("rdbIes");
-            Shared.Access.ExportPhotometry(Shared.Access.Articles[3]);
-            Choose("rdbLdt");
-            Shared.Access.ExportPhotometry(Shared.Access.Articles[1], 1012, "DA-1001-4000");
+            Catalogue.OnUiThread(() =>
+            {
+                Choose("rdbIes");
+                Shared.Access.ExportPhotometry(Shared.Access.Articles[3]);
+                Choose("rdbLdt");
+                Shared.Access.ExportPhotometry(Shared.Access.Articles[1], 1012, "DA-1001-4000");
+            });
 
             Assert.Equal(new[] { "DA-1001-4000_Downlight_Aura_1001.ldt", "SB-2001_Spot_Beam_2001.ies" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
             Assert.StartsWith("IESNA:LM-63-2002", File.ReadAllText(Path.Combine(folder, "SB-2001_Spot_Beam_2001.ies")));

@@ -18,6 +18,44 @@ namespace Tests
 {
     public static class Catalogue
     {
+        private static Control _uiThread;
+
+        /// <summary>
+        /// Runs what touches WinForms on the one thread of the test run that does. Under Mono only
+        /// the first thread that shows a form gets the messages that other threads post to a form,
+        /// such as a background worker's progress. The test fails after two minutes instead of
+        /// waiting for ever.
+        /// </summary>
+        public static void OnUiThread(Action action)
+        {
+            lock (ProfilePath)
+            {
+                if (_uiThread == null)
+                {
+                    var ready = new ManualResetEventSlim();
+                    var thread = new Thread(() =>
+                    {
+                        _uiThread = new Control();
+                        _uiThread.CreateControl();
+                        ready.Set();
+                        Application.Run();
+                    }) { IsBackground = true };
+                    thread.SetApartmentState(ApartmentState.STA);
+                    thread.Start();
+                    ready.Wait();
+                }
+            }
+            Exception error = null;
+            var done = _uiThread.BeginInvoke((Action)(() =>
+            {
+                try { action(); }
+                catch (Exception e) { error = e; }
+            }));
+            Assert.True(done.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(2)), "The dialog did not close.");
+            if (error != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
         public static readonly string ProfilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SearchTableProfile.xml");
 
         /// <summary>Makes the sample catalogue in a new folder and runs the extra SQL on it.</summary>
@@ -70,7 +108,7 @@ namespace Tests
             var path = Catalogue.Make();
             var supporter = new NewDbSupporter(path, string.Empty, System.IO.File.ReadAllBytes(Catalogue.ProfilePath));
 
-            Assert.True(supporter.CheckAndBuildSearchTable(false, false));
+            Catalogue.OnUiThread(() => Assert.True(supporter.CheckAndBuildSearchTable(false, false)));
 
             foreach (var language in new[] { 2057, 1031, 1036 })
             {
@@ -99,7 +137,7 @@ namespace Tests
 
             // With every table there, nothing is built again and the zips stay.
             var zipTime = System.IO.File.GetLastWriteTimeUtc(Path.Combine(Path.GetDirectoryName(path), "SearchTable(2057).zip"));
-            Assert.True(supporter.CheckAndBuildSearchTable(false, false));
+            Catalogue.OnUiThread(() => Assert.True(supporter.CheckAndBuildSearchTable(false, false)));
             Assert.Equal(zipTime, System.IO.File.GetLastWriteTimeUtc(Path.Combine(Path.GetDirectoryName(path), "SearchTable(2057).zip")));
         }
 
@@ -127,7 +165,7 @@ namespace Tests
             var path = Catalogue.Make("UPDATE ArticleInformation SET Content = 'Default Beam' WHERE ArticleId = 3 AND LanguageId = 0 AND InformationType = 0;" +
                                       "DELETE FROM ArticleInformation WHERE ArticleId = 4 AND LanguageId = 1031;");
 
-            Assert.True(new NewDbSupporter(path, string.Empty, Catalogue.Profile(languages)).CheckAndBuildSearchTable(false, false));
+            Catalogue.OnUiThread(() => Assert.True(new NewDbSupporter(path, string.Empty, Catalogue.Profile(languages)).CheckAndBuildSearchTable(false, false)));
 
             Assert.Equal(frenchName, Catalogue.Text(path, 3, 1036));
             // A master language that is incomplete itself is filled from the defaults first.
@@ -204,30 +242,34 @@ namespace Tests
                 $"INSERT INTO Article SELECT {i}, SortNo, Picture, ProductType, IkRating, Length, Width, Height, Diameter FROM Article WHERE Id = 1;" +
                 $"INSERT INTO ArticleInformation SELECT {i}, LanguageId, InformationType, Content FROM ArticleInformation WHERE ArticleId = 1;"));
             var path = Catalogue.Make(articles);
-            var closing = new System.Windows.Forms.Timer { Interval = 50 };
-            bool asked = false, closed = false;
-            closing.Tick += (s, e) =>
+            bool asked = false, built = true;
+            Catalogue.OnUiThread(() =>
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                var closing = new System.Windows.Forms.Timer { Interval = 50 };
+                var closed = false;
+                closing.Tick += (s, e) =>
                 {
-                    var yes = form.Controls.Cast<Control>().FirstOrDefault(c => c is Button && c.Text.Replace("&", "") == "Yes");
-                    if (yes != null)
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     {
-                        asked = true;
-                        ((Button)yes).PerformClick();
+                        var yes = form.Controls.Cast<Control>().FirstOrDefault(c => c is Button && c.Text.Replace("&", "") == "Yes");
+                        if (yes != null)
+                        {
+                            asked = true;
+                            ((Button)yes).PerformClick();
+                        }
+                        else if (form is BuildSearchTableScreen && !closed)
+                        {
+                            // As the user closes it; the tick returns before the question is asked.
+                            closed = true;
+                            form.BeginInvoke((Action)form.Close);
+                        }
                     }
-                    else if (form is BuildSearchTableScreen && !closed)
-                    {
-                        // As the user closes it; the tick returns before the question is asked.
-                        closed = true;
-                        form.BeginInvoke((Action)form.Close);
-                    }
-                }
-            };
-            closing.Start();
+                };
+                closing.Start();
 
-            var built = new NewDbSupporter(path, string.Empty, Catalogue.Profile(2057)).CheckAndBuildSearchTable(false, false);
-            closing.Stop();
+                built = new NewDbSupporter(path, string.Empty, Catalogue.Profile(2057)).CheckAndBuildSearchTable(false, false);
+                closing.Stop();
+            });
 
             Assert.True(asked);
             Assert.False(built);
