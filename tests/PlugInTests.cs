@@ -131,6 +131,21 @@ namespace Tests
             access.ChangeLanguage(1036);
             Assert.Equal("Spot Beam 2001", access.Articles[3].Name);
             Assert.Equal("Office", access.GetGroupElement(201).Name);
+
+            // A region chosen by the user is kept through the reload.
+            access.ChangeRegion(access.Regions.Values.Single(r => r.Name == "Asia"));
+            Assert.Equal(3, read);
+            Assert.Equal("Asia", access.SelectedRegion.Name);
+            Assert.Equal(new[] { "DA-1001", "SB-2001", "LL-3001", "FX-5001" }, access.SelectedRegion.UsedInArticles.Select(a => a.Number));
+        }
+
+        [Fact]
+        public void TheManufacturerInfoHasItsPicture()
+        {
+            var info = new PlugIn().Access.GetManufacturerInfo();
+            Assert.Equal("Example Vendor", info.Name);
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, info.GetPicture(0).BinaryContent.Take(4));
+            Assert.Null(info.GetPicture(1));
         }
     }
 
