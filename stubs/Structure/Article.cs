@@ -30,7 +30,7 @@ namespace Structure
         public void SetDescription(int langId, string description) => Descriptions[langId] = description;
 
         /// <summary>The language's text, else the default text of language 0.</summary>
-        private static string Text(Dictionary<int, string> texts, int langId)
+        internal static string Text(Dictionary<int, string> texts, int langId)
         {
             return texts.TryGetValue(langId, out var text) || texts.TryGetValue(0, out text) ? text : string.Empty;
         }

@@ -39,9 +39,6 @@ namespace Structure
         public Dictionary<int, string> Contents { get; set; } = new Dictionary<int, string>();
 
         /// <summary>The language's text, else the default text of language 0.</summary>
-        public string GetContent(int langId)
-        {
-            return Contents.TryGetValue(langId, out var text) || Contents.TryGetValue(0, out text) ? text : string.Empty;
-        }
+        public string GetContent(int langId) => Article.Text(Contents, langId);
     }
 }

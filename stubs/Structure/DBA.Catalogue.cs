@@ -68,7 +68,7 @@ namespace Structure
                 return null;
             var article = new Article
             {
-                ID = nodeId, LanguageId = langId, Manufacturer = GetManufacturerInfoList(false).FirstOrDefault()?.Name,
+                ID = nodeId, LanguageId = langId, Manufacturer = Rows("SELECT Name FROM ManufacturerInfo ORDER BY Id LIMIT 1").FirstOrDefault()?[0] as string,
                 Geometries = { new Geometry { ID = nodeId, SizeY = Number(row[0]), SizeX = Number(row[1]), SizeZ = Number(row[2]) } }
             };
             foreach (var text in Rows("SELECT LanguageId, InformationType, Content FROM ArticleInformation WHERE ArticleId = @id", "@id", nodeId))
