@@ -27,8 +27,9 @@ namespace Tests
 {
     /// <summary>
     /// Part 004's catalogue access as the program starts it, on a copy of the sample catalogue with
-    /// one article more that belongs to no group. The constructor of DatabaseAccess names WPF types,
-    /// which cannot run under Mono: its steps are run one by one instead, the same way.
+    /// one article more that belongs to no group, with an empty photometry and a second lamp without
+    /// socket. The constructor of DatabaseAccess names WPF types, which cannot run under Mono: its
+    /// steps are run one by one instead, the same way.
     /// </summary>
     public class PlugIn
     {
@@ -39,7 +40,8 @@ namespace Tests
         {
             var path = Catalogue.Make("INSERT INTO Article VALUES (7, 7, 10, 'Downlight', '', 0.2, 0.2, 0.1, 0.2);" +
                                       "INSERT INTO ArticleInformation VALUES (7, 0, 0, 'Loose 7001'), (7, 0, 1, 'LO-7001');" +
-                                      "INSERT INTO Leo VALUES (107, 7, 1, 0.8, 0.1, 0.1, 0, 0); INSERT INTO Equipment VALUES (1071, 107, 1, 1, 20, 1);" + extraSql);
+                                      "INSERT INTO Leo VALUES (107, 7, NULL, 0.8, 0.1, 0.1, 0, 0); INSERT INTO Lamp VALUES (9, 'LED 6W', 600, 6, '3000', 80, 'LED', NULL, NULL);" +
+                                      "INSERT INTO Equipment VALUES (1071, 107, 1, 1, 20, 1), (1072, 107, 9, 1, 6, 2);" + extraSql);
             Folder = Path.GetDirectoryName(path);
             Access = (DatabaseAccess)FormatterServices.GetUninitializedObject(typeof(DatabaseAccess));
             Set(Access, "_languageController", new LanguageController());
@@ -95,8 +97,11 @@ namespace Tests
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, access.Articles.Keys.OrderBy(k => k));
             Assert.True(File.Exists(Path.Combine(plugIn.Folder, "SearchTable(2057).zip")));
             Assert.Equal(new[] { "Group1", "Group2", "Group3", "Group4", "Group5", "Group6" }, access.Groups.Keys.OrderBy(k => k));
-            Assert.Equal(8, access.Lamps.Count);
+            Assert.Equal(9, access.Lamps.Count);
             Assert.Equal(7, access.Leos.Count);
+            // An empty photometry or socket reads as an empty value at its position.
+            Assert.Equal(0, access.Leos[107].Ldc);
+            Assert.Equal(string.Empty, access.Lamps[9].Socket);
             Assert.Equal("Europe", access.SelectedRegion.Name);
             Assert.Equal(new[] { "DA-1001", "DA-1002", "LL-3001", "FT-4001", "FX-5001" }, access.SelectedRegion.UsedInArticles.Select(a => a.Number));
 

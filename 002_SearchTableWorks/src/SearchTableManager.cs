@@ -287,7 +287,7 @@ namespace SearchTableWorks
                 ["@lang"] = languageId,
                 ["@category"] = category.ToString()
             }).Rows;
-            return rows.Cast<DataRow>().Where(r => !(r[0] is DBNull)).Select(r => Convert.ToString(r[0], CultureInfo.InvariantCulture)).ToList();
+            return rows.Cast<DataRow>().Select(r => r[0] is DBNull ? string.Empty : Convert.ToString(r[0], CultureInfo.InvariantCulture)).ToList();
         }
 
         private string Join(KeyValuePair<ProductParts, SearchCategories> criterion, List<string> values)

@@ -66,6 +66,9 @@ namespace Dial.PlugInComponents
             return text.Length == 0 ? new List<string>() : text.Split('|').ToList();
         }
 
+        /// <summary>The values of a node's column by position: an empty cell is one empty value.</summary>
+        private static List<string> ValuesByPosition(DataRow row, string column) => Text(row, column).Split('|').ToList();
+
         private static double Number(string text)
         {
             return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var value) ? value : 0;
@@ -116,10 +119,10 @@ namespace Dial.PlugInComponents
             article.MountingType = article.MountingTypes.FirstOrDefault()?.MountingType;
 
             var groupIds = Values(row, "Group_NodeId");
-            var keys = Values(row, "Group_Key");
-            var names = Values(row, "Group_Name");
-            var sortNos = Values(row, "Group_SortNo");
-            var pictures = Values(row, "Group_Picture");
+            var keys = ValuesByPosition(row, "Group_Key");
+            var names = ValuesByPosition(row, "Group_Name");
+            var sortNos = ValuesByPosition(row, "Group_SortNo");
+            var pictures = ValuesByPosition(row, "Group_Picture");
             for (var i = 0; i < groupIds.Count; i++)
             {
                 var group = Groups.GetOrAdd(keys[i], key => new Group { Key = key });
@@ -128,7 +131,7 @@ namespace Dial.PlugInComponents
                 article.Groups.GetOrAdd(keys[i], key => new Group { Key = key }).Elements[groupIds[i]] = element;
             }
 
-            var regionNames = Values(row, "Region_Name");
+            var regionNames = ValuesByPosition(row, "Region_Name");
             foreach (var (id, i) in Values(row, "Region_NodeId").Select((id, i) => (id, i)))
             {
                 var region = Regions.GetOrAdd(Id(id), key => new Region { NodeId = key, Name = regionNames[i] });
@@ -136,7 +139,7 @@ namespace Dial.PlugInComponents
                 article.Regions.Add(region);
             }
 
-            var lampColumns = new[] { "Name", "Flux", "Power", "ColorTemperature", "ColorIndex", "LampType", "Socket", "Color" }.ToDictionary(c => c, c => Values(row, "Lamp_" + c));
+            var lampColumns = new[] { "Name", "Flux", "Power", "ColorTemperature", "ColorIndex", "LampType", "Socket", "Color" }.ToDictionary(c => c, c => ValuesByPosition(row, "Lamp_" + c));
             foreach (var (id, i) in Values(row, "Lamp_NodeId").Select((id, i) => (id, i)))
             {
                 var lamp = Lamps.GetOrAdd(Id(id), key => new Lamp
@@ -149,9 +152,9 @@ namespace Dial.PlugInComponents
                 article.Lamps.Add(lamp);
             }
 
-            var equipmentLamps = Values(row, "Equipment_Lamp");
-            var counts = Values(row, "Equipment_Count");
-            var loads = Values(row, "Equipment_Power");
+            var equipmentLamps = ValuesByPosition(row, "Equipment_Lamp");
+            var counts = ValuesByPosition(row, "Equipment_Count");
+            var loads = ValuesByPosition(row, "Equipment_Power");
             foreach (var (id, i) in Values(row, "Equipment_NodeId").Select((id, i) => (id, i)))
             {
                 var lamp = article.Lamps.First(l => l.NodeId == Id(equipmentLamps[i]));
@@ -163,7 +166,7 @@ namespace Dial.PlugInComponents
                 });
             }
 
-            var leoColumns = new[] { "Ldc", "Lor", "Length", "Width", "Height" }.ToDictionary(c => c, c => Values(row, "Leo_" + c));
+            var leoColumns = new[] { "Ldc", "Lor", "Length", "Width", "Height" }.ToDictionary(c => c, c => ValuesByPosition(row, "Leo_" + c));
             foreach (var (id, i) in Values(row, "Leo_NodeId").Select((id, i) => (id, i)))
             {
                 var leo = new Leo
@@ -176,7 +179,7 @@ namespace Dial.PlugInComponents
                 article.Lor.Add(leo.Lor);
             }
 
-            var accessoryColumns = new[] { "Name", "Number", "Picture", "AccessoryType", "FluxCorrectionFactor", "AdditionalInfo" }.ToDictionary(c => c, c => Values(row, "Accessory_" + c));
+            var accessoryColumns = new[] { "Name", "Number", "Picture", "AccessoryType", "FluxCorrectionFactor", "AdditionalInfo" }.ToDictionary(c => c, c => ValuesByPosition(row, "Accessory_" + c));
             foreach (var (id, i) in Values(row, "Accessory_NodeId").Select((id, i) => (id, i)))
             {
                 if (!accessories.TryGetValue(Id(id), out var accessory))
@@ -189,8 +192,8 @@ namespace Dial.PlugInComponents
                 article.Accessories.Add(accessory);
             }
 
-            var combiAccessories = Values(row, "AccessoryCombi_Accessories");
-            var combiLdcs = Values(row, "AccessoryCombi_Ldc");
+            var combiAccessories = ValuesByPosition(row, "AccessoryCombi_Accessories");
+            var combiLdcs = ValuesByPosition(row, "AccessoryCombi_Ldc");
             foreach (var (id, i) in Values(row, "AccessoryCombi_NodeId").Select((id, i) => (id, i)))
             {
                 var combi = new AccessoryCombi { NodeId = Id(id), Accessories = combiAccessories[i].Split(',').Select(a => accessories[Id(a)]).ToList() };
