@@ -92,7 +92,7 @@ namespace IfcService
                 if (part.FileName != null)
                 {
                     fileName = part.FileName;
-                    fileText = Encoding.UTF8.GetString(Latin1.GetBytes(part.Content));
+                    fileText = part.Content;
                 }
                 else
                     fields[part.Name] = part.Content;
@@ -153,7 +153,7 @@ namespace IfcService
             public string Content;
         }
 
-        /// <summary>Splits a multipart/form-data body into its parts, bytes kept as Latin-1 text.</summary>
+        /// <summary>Splits a multipart/form-data body into its parts, each decoded as UTF-8 as the client sends it.</summary>
         private static IEnumerable<Part> ReadParts(HttpListenerRequest request)
         {
             var contentType = request.ContentType ?? "";
@@ -174,7 +174,7 @@ namespace IfcService
                 var content = section.Substring(headerEnd + 4);
                 if (content.EndsWith("\r\n"))
                     content = content.Substring(0, content.Length - 2);
-                yield return new Part { Name = HeaderValue(headers, "name"), FileName = HeaderValue(headers, "filename"), Content = content };
+                yield return new Part { Name = HeaderValue(headers, "name"), FileName = HeaderValue(headers, "filename"), Content = Encoding.UTF8.GetString(Latin1.GetBytes(content)) };
             }
         }
 
