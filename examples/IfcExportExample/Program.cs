@@ -24,13 +24,12 @@ namespace IfcExportExample
                 new SimpleTextLoggerFactory(logFile), new Uri(args[0]));
             requestor.ReportProgress += (sender, e) => Console.WriteLine("upload attempt finished");
 
-            var status = requestor.CheckCredentialsAsync(args[1], args[2]).Result;
-            Console.WriteLine($"credentials: {(int)status} {status}");
-            if (status != HttpStatusCode.OK)
-                return 1;
-
             try
             {
+                var status = requestor.CheckCredentialsAsync(args[1], args[2]).Result;
+                Console.WriteLine($"credentials: {(int)status} {status}");
+                if (status != HttpStatusCode.OK)
+                    return 1;
                 requestor.UploadUldsAndUnzipAsync(files, args[1], args[2], CancellationToken.None).Wait();
             }
             catch (AggregateException e)
