@@ -274,6 +274,16 @@ namespace Tests
         }
 
         [Fact]
+        public void TheArticlePageDrawsTheLightDistributionOfACataloguePhotometry()
+        {
+            var jpeg = Shared.Access.GetLightDist(Shared.Access.Articles[1].Ldc, 240);
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpeg.Take(2));
+            using (var picture = System.Drawing.Image.FromStream(new MemoryStream(jpeg)))
+                Assert.Equal(new System.Drawing.Size(240, 240), picture.Size);
+            Assert.Null(Shared.Access.GetLightDist(999, 240));
+        }
+
+        [Fact]
         public void TheDataSheetIsAPdfWithTheArticleTexts()
         {
             var sheets = new DataSheetRepository(Shared.Access, new LoggingController(), new LanguageController());
