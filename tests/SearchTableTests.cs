@@ -35,6 +35,10 @@ namespace Tests
                     var ready = new ManualResetEventSlim();
                     var thread = new Thread(() =>
                     {
+                        // GDI+ opens and closes the display when it starts; Xvfb may reset a
+                        // connection opened right after that, so WinForms connects a moment later.
+                        new System.Drawing.Bitmap(1, 1).Dispose();
+                        Thread.Sleep(500);
                         _uiThread = new Control();
                         _uiThread.CreateControl();
                         ready.Set();
