@@ -70,6 +70,19 @@ namespace Tests
             Assert.Equal("0.0  45.0  90.0", lines[11].Trim());
             // 500, 250 and 0 cd/klm at 2 klm.
             Assert.Equal("1000.0 500.0   0.0", lines[13].Trim());
+
+            // Symmetry 4 on the third line: of the 4 C planes only C0 and C90 are stored.
+            var quarter = PhotometryData.Ldt().Replace("\r\n1\r\n1\r\n1\r\n0\r\n3\r\n", "\r\n1\r\n4\r\n4\r\n90\r\n3\r\n")
+                .Replace("\r\n0\r\n0\r\n45\r\n90\r\n500", "\r\n0\r\n90\r\n180\r\n270\r\n0\r\n45\r\n90\r\n500") + "400\r\n200\r\n0\r\n";
+            lines = System.IO.File.ReadAllLines(Tools("quarter.ldt", quarter).SaveAsIesFile());
+            Assert.Equal("1 2000.000 1.0 3 2 1 2 0.200 0.150 0.080", lines[9].Trim());
+            Assert.Equal("0.0  90.0", lines[12].Trim());
+            Assert.Equal("800.0 400.0   0.0", lines[14].Trim());
+
+            // Symmetry 3: the half from C90 to C270 is stored.
+            lines = System.IO.File.ReadAllLines(Tools("half.ldt", quarter.Replace("\r\n1\r\n4\r\n4\r\n", "\r\n1\r\n3\r\n4\r\n") + "100\r\n50\r\n0\r\n").SaveAsIesFile());
+            Assert.Equal("1 2000.000 1.0 3 3 1 2 0.200 0.150 0.080", lines[9].Trim());
+            Assert.Equal("90.0 180.0 270.0", lines[12].Trim());
         }
 
         [Fact]

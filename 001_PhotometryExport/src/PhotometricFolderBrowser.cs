@@ -116,7 +116,7 @@ namespace PhotometryExport
         /// <summary>
         /// Darf der Benutzer einen neuen Ordner dieser Form erstellen?
         /// </summary>
-        public bool AllowFolderCreation { get; set; }
+        public bool AllowFolderCreation { get { return folderBrowserDialog1.ShowNewFolderButton; } set { folderBrowserDialog1.ShowNewFolderButton = value; } }
         /// <summary>
         /// Der Pfad zum Ordner, der vom Benutzer ausgewählt wurde.
         /// </summary>
