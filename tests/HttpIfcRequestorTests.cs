@@ -89,6 +89,13 @@ namespace Tests
             Assert.Contains("'Luminaire lamp'", ifc);
             Assert.Contains("'NR-lamp'", ifc);
             Assert.False(File.Exists(Path.Combine(_folder, "lamp.zip")));
+
+            // A bare file name is taken from the working directory, and the ifc is left there.
+            var working = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(_folder);
+            try { await NewRequestor().UploadSingleUldAndUnzipAsync(Path.GetFileName(Uld("desk")), User, Password, CancellationToken.None); }
+            finally { Directory.SetCurrentDirectory(working); }
+            Assert.True(File.Exists(Path.Combine(_folder, "desk.ifc")));
         }
 
         [Fact]

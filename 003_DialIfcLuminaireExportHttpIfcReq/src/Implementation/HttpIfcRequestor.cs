@@ -463,7 +463,7 @@ namespace Dial.IfcLuminaireExport.HttpIfcRequestor.Implementation
 		{
 			using (var archive = ZipFile.OpenRead(zipPath))
 			{
-				var extractionPath = Path.GetDirectoryName(zipPath);
+				var extractionPath = Path.GetDirectoryName(Path.GetFullPath(zipPath));
 
 				foreach (var entry in archive.Entries)
 				{
