@@ -240,44 +240,59 @@ namespace Tests
         }
 
         [Fact]
-        public void AbortingTheBuildGivesNoSuccess()
+        public void AbortingOrFailingTheBuildGivesNoSuccess()
         {
+            // Runs the build and answers Yes when asked to abort; with close, closes the dialog as the user does.
+            bool Build(string path, byte[] profile, bool refill, bool close, out bool asked)
+            {
+                bool yesClicked = false, built = true;
+                Catalogue.OnUiThread(() =>
+                {
+                    var closing = new System.Windows.Forms.Timer { Interval = 50 };
+                    var closed = !close;
+                    closing.Tick += (s, e) =>
+                    {
+                        foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                        {
+                            var yes = form.Controls.Cast<Control>().FirstOrDefault(c => c is Button && c.Text.Replace("&", "") == "Yes");
+                            if (yes != null)
+                            {
+                                yesClicked = true;
+                                ((Button)yes).PerformClick();
+                            }
+                            else if (form is BuildSearchTableScreen && !closed)
+                            {
+                                // As the user closes it; the tick returns before the question is asked.
+                                closed = true;
+                                form.BeginInvoke((Action)form.Close);
+                            }
+                        }
+                    };
+                    closing.Start();
+
+                    built = new NewDbSupporter(path, string.Empty, profile).CheckAndBuildSearchTable(refill, refill);
+                    closing.Stop();
+                });
+                asked = yesClicked;
+                return built;
+            }
+
             var articles = string.Concat(Enumerable.Range(1000, 300).Select(i =>
                 $"INSERT INTO Article SELECT {i}, SortNo, Picture, ProductType, IkRating, Length, Width, Height, Diameter FROM Article WHERE Id = 1;" +
                 $"INSERT INTO ArticleInformation SELECT {i}, LanguageId, InformationType, Content FROM ArticleInformation WHERE ArticleId = 1;"));
-            var path = Catalogue.Make(articles);
-            bool asked = false, built = true;
-            Catalogue.OnUiThread(() =>
-            {
-                var closing = new System.Windows.Forms.Timer { Interval = 50 };
-                var closed = false;
-                closing.Tick += (s, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        var yes = form.Controls.Cast<Control>().FirstOrDefault(c => c is Button && c.Text.Replace("&", "") == "Yes");
-                        if (yes != null)
-                        {
-                            asked = true;
-                            ((Button)yes).PerformClick();
-                        }
-                        else if (form is BuildSearchTableScreen && !closed)
-                        {
-                            // As the user closes it; the tick returns before the question is asked.
-                            closed = true;
-                            form.BeginInvoke((Action)form.Close);
-                        }
-                    }
-                };
-                closing.Start();
-
-                built = new NewDbSupporter(path, string.Empty, Catalogue.Profile(2057)).CheckAndBuildSearchTable(false, false);
-                closing.Stop();
-            });
-
+            var catalogue = Catalogue.Make(articles);
+            Assert.False(Build(catalogue, Catalogue.Profile(2057), false, true, out var asked));
             Assert.True(asked);
-            Assert.False(built);
-            Assert.False(System.IO.File.Exists(Path.Combine(Path.GetDirectoryName(path), "SearchTable(2057).zip")));
+            Assert.False(System.IO.File.Exists(Path.Combine(Path.GetDirectoryName(catalogue), "SearchTable(2057).zip")));
+
+            // A build that fails, here on a criterion named twice, gives no success either, though the
+            // table of the build before is still there.
+            catalogue = Catalogue.Make();
+            Assert.True(Build(catalogue, Catalogue.Profile(2057), false, false, out asked));
+            var name = "<Criterion Part=\"Article\" Category=\"Name\" />";
+            var twice = System.Text.Encoding.UTF8.GetBytes(System.Text.Encoding.UTF8.GetString(Catalogue.Profile(2057)).Replace(name, name + name));
+            Assert.False(Build(catalogue, twice, true, false, out asked));
+            Assert.True(asked);
         }
     }
 

@@ -62,7 +62,7 @@ namespace SearchTableWorks
 
         protected void m_SearchTableManager_OnFinished(object sender, RunWorkerCompletedEventArgs e)
         {
-            this.DialogResult = e.Cancelled ? DialogResult.Abort : DialogResult.OK;
+            this.DialogResult = e.Cancelled || e.Error != null ? DialogResult.Abort : DialogResult.OK;
             this.Close();
         }
 
@@ -73,6 +73,7 @@ namespace SearchTableWorks
         protected void ProgressScreen_Shown(object sender, EventArgs e)
         {
             FillMissingLanguageInfos();
+            m_StartTicks = DateTime.Now.Ticks;
             m_SearchTableManager.BuildSearchTableInDb(m_SearchTableProfile.Languages, m_SearchTableProfile.Criteria, m_SearchTableProfile.Settings, OverrideExisting, AlwaysRefill);
         }
 
@@ -82,7 +83,7 @@ namespace SearchTableWorks
         /// </summary>
         protected void SetProgress(int percent)
         {
-            // Time is measured from the first progress report, not from when the dialog opened.
+            // Time is measured from the start of the build, set when the dialog is shown.
             if (m_StartTicks == -1)
             {
                 m_StartTicks = DateTime.Now.Ticks;
@@ -130,7 +131,7 @@ namespace SearchTableWorks
         }
 
         /// <summary>
-        /// Only a finished build closes without a prompt. No is the default button, and it keeps
+        /// Only a build that succeeded closes without a prompt. No is the default button, and it keeps
         /// the dialog open.
         /// </summary>
         private void ProgressScreen_FormClosing(object sender, FormClosingEventArgs e)
