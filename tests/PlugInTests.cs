@@ -203,6 +203,12 @@ namespace Tests
             Assert.Equal(new[] { "DA-1001" }, articles.Select(a => a.Number));
             Assert.Equal(new[] { "DA-1001" }, search.FilterBy.ColorTemperature(articles, temperatures, "3000 K").Select(a => a.Number));
             Assert.Empty(search.FilterBy.ArticleName(articles, "beam"));
+
+            // An article without ratio or protection lists is kept by the filter and adds no values.
+            articles = new List<Article> { articles[0], new Article { Number = "X", Lor = null, DCProtection = null } };
+            Assert.Equal(new[] { "IP44" }, search.Get.Protection(articles));
+            Assert.Equal(new[] { "85" }, search.Get.LightOutputRatios(articles));
+            Assert.Equal(new[] { "DA-1001", "X" }, search.FilterBy.LightOutputRatio(articles, new[] { "-", "85" }, "85").Select(a => a.Number));
         }
     }
 

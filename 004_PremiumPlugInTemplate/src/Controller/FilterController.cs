@@ -206,10 +206,10 @@ namespace PremiumPlugInTemplate.Controller
 
 
             // Each ratio is shown as a whole percent, for example 0.856 gives "86". A ratio of 0
-            // formats as "".
+            // formats as "". Articles with no ratio list are kept.
             return
                 articles.Where(
-                    a => a.Lor.Any(r => (r * 100).ToString("###").Equals(value))).ToList();
+                    a => a.Lor?.Any(r => (r * 100).ToString("###").Equals(value)) ?? true).ToList();
         }
 
 

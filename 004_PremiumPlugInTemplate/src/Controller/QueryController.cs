@@ -47,7 +47,7 @@ namespace PremiumPlugInTemplate.Controller
 		public IList<string> DesignCriteriaBase(IList<Article> articles, Func<Article, List<DcItem>> source)
 		{
 			return (from x in (from article in articles
-					where source(article)?.Any() ?? true
+					where source(article)?.Any() ?? false
 					from dc in source(article)
 					select dc.Value).Distinct()
 				orderby x
@@ -108,7 +108,7 @@ namespace PremiumPlugInTemplate.Controller
 		{
 			// Fractions are scaled to percent and rounded by "###", so 0.853 gives "85". The
 			// second Distinct merges values that round to the same text.
-			return (from a in articles.SelectMany((Article a) => (from lor in a.Lor
+			return (from a in articles.SelectMany((Article a) => (from lor in a.Lor ?? new List<double>()
 					select lor * 100.0).Distinct()).Distinct()
 				orderby a
 				select a).Select((double x) => x.ToString("###")).Distinct()
