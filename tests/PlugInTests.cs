@@ -310,6 +310,19 @@ namespace Tests
             Assert.Contains("IP44", text);
             Assert.Contains("(" + Stimulsoft.Report.StiReport.UnlicensedLine + ")", text);
 
+            // Without a photometry that can be drawn, the sheet is written with no chart.
+            var noPhotometry = Shared.Access.Articles[1].DeepClone();
+            noPhotometry.Ldc = 999;
+            noPhotometry.Number = "DA-1001-N";
+            try
+            {
+                sheets.ExportDataSheet(noPhotometry);
+            }
+            catch (Win32Exception)
+            {
+            }
+            Assert.StartsWith("%PDF-1.4", File.ReadAllText(pdf.Replace("DA-1001_", "DA-1001-N_")));
+
             var noProtection = Shared.Access.Articles[2].DeepClone();
             noProtection.DCProtection.Clear();
             Assert.Throws<InvalidOperationException>(() => sheets.ExportDataSheet(noProtection));

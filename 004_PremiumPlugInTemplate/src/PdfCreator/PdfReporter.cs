@@ -61,8 +61,7 @@ namespace PremiumPlugInTemplate.PdfCreator
 				ImageResolution = 300f,
 				ImageQuality = 1f
 			};
-			// Export failures are only logged. The caller gets no exception, and the file may not
-			// exist afterwards.
+			// Export failures are logged and passed on, so the caller does not open a missing file.
 			try
 			{
 				_report.ExportDocument(StiExportFormat.Pdf, pdfFilePath, settings);
@@ -70,6 +69,7 @@ namespace PremiumPlugInTemplate.PdfCreator
 			catch (Exception ex)
 			{
 				_logger.Error(ex, "Can't save pdf file. " + ex.Message);
+				throw;
 			}
 		}
 	}

@@ -51,17 +51,19 @@ namespace PremiumPlugInTemplate.PdfCreator
 					if (convertToAbsolute)
 						data.ConvertFromRelativeToAbsolute();
 					IPolarLdcChart chart = ModuleCharts.CreatePolarLdcChart(data,ldcSettings);
-					var bmp = (Bitmap)chart.Create(GfxFormat.Bmp);
-					// 300 dpi matches the 300 dpi image resolution that PdfReporter uses for PDF
-					// export.
-					bmp.SetResolution(300, 300);
-					return GfxFactory.SaveToByteArray(bmp);
+					using (var bmp = (Bitmap)chart.Create(GfxFormat.Bmp))
+					{
+						// 300 dpi matches the 300 dpi image resolution that PdfReporter uses for PDF
+						// export.
+						bmp.SetResolution(300, 300);
+						return GfxFactory.SaveToByteArray(bmp);
+					}
 				}
 			}
 			catch (OverflowException ex)
 			{
 				_logger.Error(ex,
-					string.Format("File is not a valid photometry file."
+					string.Format("File {0} is not a valid photometry file."
 						, fileId));
 			}
 			catch (Exception e)

@@ -54,7 +54,7 @@ namespace PremiumPlugInTemplate.Repository
             var resourceJson = GetResourceJson();
 
             // create PDF from JSON
-            var pathPdf = Path.Combine(_tempPath, article.Number.Replace("/", "_") + "_" + article.Name.Replace("/", "_") + ".pdf");
+            var pathPdf = Path.Combine(_tempPath, string.Join("_", (article.Number + "_" + article.Name).Split(Path.GetInvalidFileNameChars())) + ".pdf");
             _pdfReporter.CreatePdfFile(articleJson, resourceJson, pathPdf);
             // Opens the PDF with the program registered for that file type.
             System.Diagnostics.Process.Start(pathPdf);
@@ -93,7 +93,9 @@ namespace PremiumPlugInTemplate.Repository
             }
 
             reporterArticle.ArticlePicture = GetStringFromImage(_databaseAccess.Dba.GetFile(article.Picture, true));
-            reporterArticle.Ldc = Convert.ToBase64String(_ldcCreator.GetPolarLdc(article.Ldc, flux, convertToAbsolute), Base64FormattingOptions.InsertLineBreaks);
+            // A photometry that cannot be drawn leaves the chart out, as a missing picture does.
+            var ldc = _ldcCreator.GetPolarLdc(article.Ldc, flux, convertToAbsolute);
+            reporterArticle.Ldc = ldc != null ? Convert.ToBase64String(ldc, Base64FormattingOptions.InsertLineBreaks) : null;
             int fileId;
             // A missing, blank or non-numeric id leaves AdditionalPicture unset.
             if (article.AdditionalInfos.ContainsKey("AdditionalPicture1") && !string.IsNullOrWhiteSpace(article.AdditionalInfos["AdditionalPicture1"]) && int.TryParse(article.AdditionalInfos["AdditionalPicture1"], out fileId))
@@ -119,9 +121,11 @@ namespace PremiumPlugInTemplate.Repository
                 var converter = new ImageConverter();
                 // The bytes are loaded as an Image and serialised again before Base64 encoding. A
                 // null file yields null.
-                var img = (Image)converter.ConvertFrom(file.BinaryContent);
-                var base64 = Convert.ToBase64String((byte[])converter.ConvertTo(img, typeof(byte[])), Base64FormattingOptions.InsertLineBreaks);
-                return base64;
+                using (var img = (Image)converter.ConvertFrom(file.BinaryContent))
+                {
+                    var base64 = Convert.ToBase64String((byte[])converter.ConvertTo(img, typeof(byte[])), Base64FormattingOptions.InsertLineBreaks);
+                    return base64;
+                }
             }
            
             return null;

@@ -389,6 +389,7 @@ namespace PremiumPlugInTemplate.ViewModel
                     double.TryParse(additionalInfo.Replace(',', '.'), NumberStyles.Any,
                         CultureInfo.InvariantCulture, out minLength);
                 confItem.MinLength = minLength;
+                additionalInfo = null;
                 if (strip.AdditionalInfos.ContainsKey(Configuration.LedStripConfiguratorMaxLengthAdditionalTextArticle))
                 {
                     additionalInfo = strip.AdditionalInfos[Configuration.LedStripConfiguratorMaxLengthAdditionalTextArticle];
@@ -499,6 +500,7 @@ namespace PremiumPlugInTemplate.ViewModel
             _currentArticleType = ArticleType.Cover;
             _fluxReductionFactorCover = 1;
             _coverHeight = 0;
+            _coverWidth = 0;
             LoadCoversContent();
             SelectedItem = null;
             _loading = false;
@@ -628,6 +630,8 @@ namespace PremiumPlugInTemplate.ViewModel
             var cover = _databaseAccess.Articles[_currentArticleId].Accessories.First(a => a.NodeId == _selectedCoverId);
             _fluxReductionFactorCover = cover.FluxCorrectionFactor;
             _selectedAccessoryCombinationId = selectedItem.AccessoryCombinationId;
+            _coverHeight = 0;
+            _coverWidth = 0;
             if (cover.AdditionalInfos.ContainsKey(Configuration.LedStripConfiguratorProfileCoverHeigthAdditionalTextAccessory))
             {
                 _coverHeight = Convert.ToDouble(cover.AdditionalInfos[
@@ -765,8 +769,8 @@ namespace PremiumPlugInTemplate.ViewModel
                 if (combiId > 0)
                 {
                     var combi = _databaseAccess.Articles[_currentArticleId].AccessoryCombis.FirstOrDefault(ac => ac.NodeId== combiId);
-                    var modLdc = combi.ModifiedLdcs.Any()
-                        ? combi.ModifiedLdcs.FirstOrDefault(x => x.AccessoryCombi.NodeId == combiId).ModifiedLdcFileId
+                    var modLdc = combi.ModifiedLdcs.Any(x => x.UsedInArticle.NodeId == _currentArticleId)
+                        ? combi.ModifiedLdcs.FirstOrDefault(x => x.UsedInArticle.NodeId == _currentArticleId).ModifiedLdcFileId
                         : 0;
                     if (modLdc == 0)
                         modLdc = _databaseAccess.Articles[_currentArticleId].Ldc;
@@ -865,14 +869,15 @@ namespace PremiumPlugInTemplate.ViewModel
                     luminaireGeometry.SizeX = _profileWidth / 1000;
                     // With a cover, the body height is the profile height plus the cover height.
                     // For example, 20 mm + 5 mm gives 0.025 m; the emitting width becomes the
-                    // cover width.
+                    // cover width where the cover gives one.
                     luminaireGeometry.SizeZ = _profileHeight / 1000 + _coverHeight / 1000;
                     foreach (var luminousGeometryCombi in luminaireGeometryCombis)
                     {
                         var leoPhotometry = luminousGeometryCombi.Geometries.FirstOrDefault();
                         if (leoPhotometry != null)
                         {
-                            leoPhotometry.SizeX = _coverWidth / 1000;
+                            if (_coverWidth > 0)
+                                leoPhotometry.SizeX = _coverWidth / 1000;
                             leoPhotometry.ModZ.Displacement += (_profileHeight / 1000 + _coverHeight / 1000);
                         }
                     }

@@ -405,8 +405,9 @@ namespace PremiumPlugInTemplate.ViewModel
             BackButtonVisibility = Visibility.Visible;
             var newModel = Modules.Kernel.GetInstance().Get<ArticlePageViewModel>();
             newModel.ShowArticle(article);
-            // Opening an article from an article page makes that page the Back target.
-            _lastViewModel = CurrentViewModel;
+            // Opening an article from an article page keeps the view before it as the Back target.
+            if (!(CurrentViewModel is ArticlePageViewModel))
+                _lastViewModel = CurrentViewModel;
             CurrentViewModel = newModel;
         }
 
@@ -415,7 +416,8 @@ namespace PremiumPlugInTemplate.ViewModel
             BackButtonVisibility = Visibility.Visible;
             var newModel = Modules.Kernel.GetInstance().Get<ArticlePageViewModel>();
             newModel.ShowArticle(article, selectedEquipmentId);
-            _lastViewModel = CurrentViewModel;
+            if (!(CurrentViewModel is ArticlePageViewModel))
+                _lastViewModel = CurrentViewModel;
             CurrentViewModel = newModel;
         }
 
@@ -424,7 +426,8 @@ namespace PremiumPlugInTemplate.ViewModel
             BackButtonVisibility = Visibility.Visible;
             var newModel = Modules.Kernel.GetInstance().Get<ArticlePageViewModel>();
             newModel.ShowArticle(article, structureArticle);
-            _lastViewModel = CurrentViewModel;
+            if (!(CurrentViewModel is ArticlePageViewModel))
+                _lastViewModel = CurrentViewModel;
             CurrentViewModel = newModel;
         }
 

@@ -114,7 +114,8 @@ namespace PremiumPlugInTemplate.ViewModel
             if (articles == null || !articles.Any())
                 return;
 
-            Result = new ObservableCollection<PictureSearchResultListItem>();
+            // Each worker fills its own collection, so tiles of an earlier search stay out of a newer one.
+            var result = Result = new ObservableCollection<PictureSearchResultListItem>();
 
             Task.Run(() =>
             {
@@ -139,7 +140,7 @@ namespace PremiumPlugInTemplate.ViewModel
                     Application.Current.Dispatcher.InvokeAsync(() =>
                     {
                         //Suchergebnis für GUI hinzufügen.
-                        Result.Add(notificationItem);
+                        result.Add(notificationItem);
                     });
                 }
             });

@@ -34,11 +34,11 @@ namespace PremiumPlugInTemplate.ViewModel
             }
         }
 
-        public Visibility Picture2Visibility { get; set; }
+        public Visibility Picture2Visibility { get; set; } = Visibility.Hidden;
 
-        public Visibility Picture3Visibility { get; set; }
+        public Visibility Picture3Visibility { get; set; } = Visibility.Hidden;
 
-        public Visibility Picture4Visibility { get; set; }
+        public Visibility Picture4Visibility { get; set; } = Visibility.Hidden;
 
         public Visibility ThumbnailVisibility { get; set; }
 

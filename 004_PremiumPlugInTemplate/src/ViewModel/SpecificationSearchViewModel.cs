@@ -763,8 +763,8 @@ namespace PremiumPlugInTemplate.ViewModel
 
                var enhancedSpecificationArticles = EnhanceArticles(specificationArticles, true);
                Articles = enhancedSpecificationArticles.OrderBy(a => a.BaseArticle.Name);
-               // First() throws InvalidOperationException when there are no articles at all.
-               SelectedArticle = Articles.First();
+               // Null when there are no articles at all; the commands need a selected article.
+               SelectedArticle = Articles.FirstOrDefault();
                // Set explicitly because the setter of SelectedArticle does not touch
                // SelectedArticles, and the commands iterate SelectedArticles.
                SelectedArticles = new[] {SelectedArticle};
