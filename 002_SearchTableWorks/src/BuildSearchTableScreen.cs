@@ -73,6 +73,7 @@ namespace SearchTableWorks
         protected void ProgressScreen_Shown(object sender, EventArgs e)
         {
             FillMissingLanguageInfos();
+            // The remaining time is measured from the start of the build.
             m_StartTicks = DateTime.Now.Ticks;
             m_SearchTableManager.BuildSearchTableInDb(m_SearchTableProfile.Languages, m_SearchTableProfile.Criteria, m_SearchTableProfile.Settings, OverrideExisting, AlwaysRefill);
         }
@@ -83,12 +84,6 @@ namespace SearchTableWorks
         /// </summary>
         protected void SetProgress(int percent)
         {
-            // Time is measured from the start of the build, set when the dialog is shown.
-            if (m_StartTicks == -1)
-            {
-                m_StartTicks = DateTime.Now.Ticks;
-
-            }
             progressBar1.Value = percent;
             // At 0% no estimate is made, so there is no division by zero.
             if (percent > 0)
