@@ -220,7 +220,7 @@ namespace PhotometryExport
                 // the dialog's root folder.
                 if (!Path.IsPathRooted(path))
                 {
-                    tbPath.Text = Path.Combine(System.IO.Directory.GetCurrentDirectory(), path);
+                    tbPath.Text = Path.Combine(Directory.GetCurrentDirectory(), path);
                 }
             }
             catch (ArgumentException)
@@ -262,6 +262,6 @@ namespace PhotometryExport
             
         }
 
+        #endregion
     }
-    #endregion
 }
