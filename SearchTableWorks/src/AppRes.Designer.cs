@@ -59,9 +59,9 @@ namespace SearchTableWorks {
         /// <summary>
         ///   Looks up a localized string similar to Remaining time:.
         /// </summary>
-        internal static string labelReminingTime {
+        internal static string labelRemainingTime {
             get {
-                return ResourceManager.GetString("labelReminingTime", resourceCulture);
+                return ResourceManager.GetString("labelRemainingTime", resourceCulture);
             }
         }
         

@@ -24,7 +24,7 @@ namespace SearchTableWorks
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.ProgressBar progressBar1;
-        private System.Windows.Forms.Label labelReminingTime;
+        private System.Windows.Forms.Label labelRemainingTime;
 
         private long m_StartTicks = -1;
         private long m_LastRemainingTicks = -1;
@@ -97,11 +97,11 @@ namespace SearchTableWorks
                 {
                     m_LastRemainingTicks = remainingTicks;
 
-                    if (labelReminingTime != null)
+                    if (labelRemainingTime != null)
                     {
                         // Formatting as HH:mm:ss wraps after 24 hours.
                         DateTime time = new DateTime(m_LastRemainingTicks);
-                        labelReminingTime.Text = String.Format("{0} {1}", m_LabelTimePrefix, time.ToString("HH:mm:ss"));
+                        labelRemainingTime.Text = String.Format("{0} {1}", m_LabelTimePrefix, time.ToString("HH:mm:ss"));
 
                     }
                 }
@@ -144,8 +144,8 @@ namespace SearchTableWorks
         private void BuildSearchTableScreen_Load(object sender, EventArgs e)
         {
             this.Text = SR.formTitle;
-            m_LabelTimePrefix = SR.labelReminingTime;
-            labelReminingTime.Text = String.Format("{0} {1}", m_LabelTimePrefix, SR.textPleaseWait);
+            m_LabelTimePrefix = SR.labelRemainingTime;
+            labelRemainingTime.Text = String.Format("{0} {1}", m_LabelTimePrefix, SR.textPleaseWait);
         }
 
         /// <summary>
@@ -154,14 +154,14 @@ namespace SearchTableWorks
         /// </summary>
         private void FillMissingLanguageInfos()
         {
-            DBA _dbAccess = new DBA(_dbPath);
-            _dbAccess.OpenDBConnection();
+            DBA dbAccess = new DBA(_dbPath);
+            dbAccess.OpenDBConnection();
             try
             {
                 List<int> missingLanguage;
                 int missingCount;
                 if ((missingCount = LdiTableHelper.GetIncompleteLanguages(LdiTableHelper.LanguageDependentTable.ArticleInformation,
-                        m_SearchTableProfile.Languages, _dbAccess, out missingLanguage)) > 0)
+                        m_SearchTableProfile.Languages, dbAccess, out missingLanguage)) > 0)
                 {
                     int[] ldiMasterOrder = new[] { 2057, 1033, 1034, 1031, 1036 };
                     bool found = false;
@@ -178,11 +178,11 @@ namespace SearchTableWorks
                                 // fill from default
                                 List<int> first = new List<int>();
                                 first.Add(mLdiId);
-                                missingCount += LdiTableHelper.FillLanguageDependentInfos(first, _dbAccess);
+                                missingCount += LdiTableHelper.FillLanguageDependentInfos(first, dbAccess);
                                 missingLanguage.Remove(mLdiId);
                             }
 
-                            missingCount += LdiTableHelper.FillLanguageDependentInfos(missingLanguage, mLdiId, _dbAccess);
+                            missingCount += LdiTableHelper.FillLanguageDependentInfos(missingLanguage, mLdiId, dbAccess);
                             found = true;
                             break;
                         }
@@ -190,14 +190,14 @@ namespace SearchTableWorks
 
                     if (!found)
                     {
-                        missingCount = LdiTableHelper.FillLanguageDependentInfos(missingLanguage, 0, _dbAccess);
+                        missingCount = LdiTableHelper.FillLanguageDependentInfos(missingLanguage, 0, dbAccess);
                     }
                 }
             }
             finally
             {
                 // Runs even if a fill throws, so the connection is always closed.
-                _dbAccess.CloseDBConnection();
+                dbAccess.CloseDBConnection();
             }
         }
 
@@ -226,7 +226,7 @@ namespace SearchTableWorks
         private void InitializeComponent()
         {
             this.progressBar1 = new System.Windows.Forms.ProgressBar();
-            this.labelReminingTime = new System.Windows.Forms.Label();
+            this.labelRemainingTime = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
             // progressBar1
@@ -239,21 +239,21 @@ namespace SearchTableWorks
             this.progressBar1.Size = new System.Drawing.Size(237, 23);
             this.progressBar1.TabIndex = 0;
             // 
-            // labelReminingTime
+            // labelRemainingTime
             // 
-            this.labelReminingTime.AutoSize = true;
-            this.labelReminingTime.Location = new System.Drawing.Point(6, 36);
-            this.labelReminingTime.Name = "labelReminingTime";
-            this.labelReminingTime.Size = new System.Drawing.Size(82, 13);
-            this.labelReminingTime.TabIndex = 2;
-            this.labelReminingTime.Text = "Remaining time:";
+            this.labelRemainingTime.AutoSize = true;
+            this.labelRemainingTime.Location = new System.Drawing.Point(6, 36);
+            this.labelRemainingTime.Name = "labelRemainingTime";
+            this.labelRemainingTime.Size = new System.Drawing.Size(82, 13);
+            this.labelRemainingTime.TabIndex = 2;
+            this.labelRemainingTime.Text = "Remaining time:";
             // 
             // BuildSearchTableScreen
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(255, 110);
-            this.Controls.Add(this.labelReminingTime);
+            this.Controls.Add(this.labelRemainingTime);
             this.Controls.Add(this.progressBar1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.Name = "BuildSearchTableScreen";

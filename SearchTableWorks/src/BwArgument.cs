@@ -14,14 +14,14 @@ namespace SearchTableWorks
         public List<KeyValuePair<ProductParts, SearchCategories>> InfoList { get; private set; }
         public List<int> LangIdList { get; private set; }
 
-        public bool NagMode { get; private set; }
+        public bool OverrideExisting { get; private set; }
 
-        public BwArgument(List<int> ids, List<KeyValuePair<ProductParts, SearchCategories>> infos, List<int> langIds, bool nagMode)
+        public BwArgument(List<int> ids, List<KeyValuePair<ProductParts, SearchCategories>> infos, List<int> langIds, bool overrideExisting)
         {
             IDList = ids;
             InfoList = infos;
             LangIdList = langIds;
-            NagMode = nagMode;
+            OverrideExisting = overrideExisting;
         }
     }
 }

@@ -10,9 +10,9 @@ namespace SearchTableWorks
         public string ArticleName { get; }
         public string FailedReason { get; }
 
-        public InvalidArticle(string internalIndentifier, string articleNumber, string articleName, string failedReason)
+        public InvalidArticle(string internalIdentifier, string articleNumber, string articleName, string failedReason)
         {
-            InternalIdentifier = internalIndentifier;
+            InternalIdentifier = internalIdentifier;
             ArticleNumber = articleNumber;
             ArticleName = articleName;
             FailedReason = failedReason;

@@ -166,7 +166,6 @@ namespace SearchTableWorks
             _worker.DoWork += Build;
             _worker.ProgressChanged += (sender, e) => OnProgressChanged?.Invoke(this, e);
             _worker.RunWorkerCompleted += (sender, e) => OnFinished?.Invoke(this, e);
-            // NagMode: existing tables are dropped and made anew.
             _worker.RunWorkerAsync(new BwArgument(articleIds, criteria, languages, overrideExisting));
         }
 
@@ -186,7 +185,7 @@ namespace SearchTableWorks
                 {
                     var table = TableName(_searchTableType, languageId);
                     dba.ExecuteNonQuery("BEGIN");
-                    PrepareTable(dba, table, columns, argument.NagMode);
+                    PrepareTable(dba, table, columns, argument.OverrideExisting);
                     var insert = $"INSERT INTO \"{table}\" (ArticleNodeId{string.Concat(columns.Select(c => $", \"{c}\""))}) " +
                                  $"VALUES (@id{string.Concat(columns.Select((c, i) => $", @p{i}"))})";
 
