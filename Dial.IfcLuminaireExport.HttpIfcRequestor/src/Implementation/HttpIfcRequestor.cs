@@ -356,8 +356,8 @@ namespace Dial.IfcLuminaireExport.HttpIfcRequestor.Implementation
 		/// </summary>
 		private async Task<bool> IsServerAlive(TimeSpan timeout)
 		{
-			var uriString = new Uri(_baseUri + "alive");
-			var client = new RestClient {BaseUrl = uriString, Timeout = ToMilliseconds(timeout)};
+			var uri = new Uri(_baseUri + "alive");
+			var client = new RestClient {BaseUrl = uri, Timeout = ToMilliseconds(timeout)};
 			var request = new RestRequest();
 			try
 			{
