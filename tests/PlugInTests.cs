@@ -431,7 +431,7 @@ namespace Tests
                 var worker = new BackgroundWorker { WorkerReportsProgress = true };
                 worker.ProgressChanged += (s, e) => reports.Add((e.ProgressPercentage, e.UserState));
                 var articles = new[] { new SpecSearchArticle(Shared.Access.Articles[3]), new SpecSearchArticle(Shared.Access.Articles[4]) };
-                Run(() => multiple.ExportMultipeIfcFiles(articles, Shared.Access.Dba, worker, () => calls.Add("start")));
+                Run(() => multiple.ExportMultipleIfcFiles(articles, Shared.Access.Dba, worker, () => calls.Add("start")));
 
                 Assert.Equal(new[] { (1, (object)2), (2, 2), (3, 2) }, reports);
                 Assert.Equal(new[] { "LL-3001_Linear_Lumo_3001.ifc", "SB-2001_Spot_Beam_2001.ifc" }, Directory.GetFiles(multipleFolder, "*.ifc").Select(Path.GetFileName).OrderBy(n => n));

@@ -63,7 +63,7 @@ namespace PremiumPlugInTemplate.Controller
         /// Reports (articles done, count) after each article and (count + 1, count) at the end, with
         /// the count as the worker's user state.
         /// </summary>
-        public async Task ExportMultipeIfcFiles(IEnumerable<SpecSearchArticle> articles, DBA dba, BackgroundWorker worker, Action onStart)
+        public async Task ExportMultipleIfcFiles(IEnumerable<SpecSearchArticle> articles, DBA dba, BackgroundWorker worker, Action onStart)
         {
             var folder = ChooseFolder();
             if (string.IsNullOrEmpty(folder))

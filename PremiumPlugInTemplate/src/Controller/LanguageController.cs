@@ -19,12 +19,12 @@ namespace PremiumPlugInTemplate.Controller
 		public LanguageController()
 		{
 			AllowedLanguages = new List<int>();
-			string[] array = Configuration.AllowedLanguages.Split(',');
-			foreach (string s in array)
+			string[] languageIds = Configuration.AllowedLanguages.Split(',');
+			foreach (string languageId in languageIds)
 			{
 				// Every comma-separated entry must be an integer, or Convert.ToInt32 throws and
 				// construction fails.
-				AllowedLanguages.Add(Convert.ToInt32(s.Trim()));
+				AllowedLanguages.Add(Convert.ToInt32(languageId.Trim()));
 			}
 			// Uses the system culture only if it is allowed, otherwise 2057.
 			LanguageId = (AllowedLanguages.Contains(Thread.CurrentThread.CurrentCulture.LCID) ? Thread.CurrentThread.CurrentCulture.LCID : 2057);

@@ -16,15 +16,15 @@ namespace PremiumPlugInTemplate.Controller
 			try
 			{
 				// Logs go under the user's documents folder, one file per manufacturer name.
-				string text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Example Vendor\\Logs");
-				if (!Directory.Exists(text))
+				string logFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Example Vendor\\Logs");
+				if (!Directory.Exists(logFolder))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(logFolder);
 				}
-				string path = Configuration.ManufName + "Catalogue.txt";
-				string file = Path.Combine(text, path);
+				string fileName = Configuration.ManufName + "Catalogue.txt";
+				string filePath = Path.Combine(logFolder, fileName);
 				// Only warnings and more severe entries reach the file.
-				Factory = new LogLevelFilterFactory(new SimpleTextLoggerFactory(file), LogLevel.Warning);
+				Factory = new LogLevelFilterFactory(new SimpleTextLoggerFactory(filePath), LogLevel.Warning);
 			}
 			catch (Exception)
 			{

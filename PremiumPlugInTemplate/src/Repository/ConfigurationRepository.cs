@@ -10,7 +10,7 @@ namespace PremiumPlugInTemplate.Repository
     static class ConfigurationRepository
     {
         // Borders
-        public static System.Windows.Media.Color BoderColor { get { return (Color)ColorConverter.ConvertFromString(Resources.Configuration.ColorBorders); } }
+        public static System.Windows.Media.Color BorderColor { get { return (Color)ColorConverter.ConvertFromString(Resources.Configuration.ColorBorders); } }
 
         // Buttons
         public static System.Windows.Media.Color ColorButtonBackground { get { return (Color)ColorConverter.ConvertFromString(Resources.Configuration.ColorButtonBackground); } }

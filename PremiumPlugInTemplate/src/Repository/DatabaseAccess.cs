@@ -128,8 +128,8 @@ namespace PremiumPlugInTemplate.Repository
             // because ConcurrentDictionary enumeration tolerates concurrent changes.
             foreach (var article in Articles.Where(a => a.Value.Groups.Count == 0))
             {
-                Article article1;
-                Articles.TryRemove(article.Key, out article1);
+                Article removedArticle;
+                Articles.TryRemove(article.Key, out removedArticle);
             }
 
             // Raised only after the collections are swapped in and filtered.
@@ -254,7 +254,7 @@ namespace PremiumPlugInTemplate.Repository
         {
             // The default name is number, underscore, name, e.g. "A/12" and "Spot Light" give
             // "A12_SpotLight".
-            var saveFileDialog = new SaveFileDialog {FileName = DeletePermittedCharactersFromFilename(articleNumber + "_" + articleName), AddExtension = true, Filter = "ULD file (*.uld)|*.uld"};
+            var saveFileDialog = new SaveFileDialog {FileName = DeleteForbiddenCharactersFromFilename(articleNumber + "_" + articleName), AddExtension = true, Filter = "ULD file (*.uld)|*.uld"};
 
             if (saveFileDialog.ShowDialog() != DialogResult.OK) return string.Empty;
             return saveFileDialog.FileName;
@@ -263,7 +263,7 @@ namespace PremiumPlugInTemplate.Repository
         /// <summary>
         /// Strips the characters Windows forbids in file names, and spaces as well.
         /// </summary>
-        private string DeletePermittedCharactersFromFilename(string filename)
+        private string DeleteForbiddenCharactersFromFilename(string filename)
         {
             filename = filename.Replace("<", "");
             filename = filename.Replace(">", "");

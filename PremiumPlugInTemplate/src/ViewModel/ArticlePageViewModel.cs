@@ -317,20 +317,20 @@ namespace PremiumPlugInTemplate.ViewModel
 
             if (SelectedEquipment != null)
             {
-                Lamp selectedEquipment = _article.Equipments.First(e => e.NodeId == ((KeyValuePair<int, string>)SelectedEquipment).Key).Lamps.First();
+                Lamp selectedLamp = _article.Equipments.First(e => e.NodeId == ((KeyValuePair<int, string>)SelectedEquipment).Key).Lamps.First();
                 // The clone starts from the article held by _databaseAccess. The changed Number,
                 // flux, power and lamp list therefore never reach the shared instance, and later
                 // pages still see the original.
                 Article equipmentAsArticle = _databaseAccess.Articles[_article.NodeId].DeepClone();
-                equipmentAsArticle.Number = selectedEquipment.Name;
-                equipmentAsArticle.TotalFlux = selectedEquipment.Flux;
-                equipmentAsArticle.Power = selectedEquipment.Power;
+                equipmentAsArticle.Number = selectedLamp.Name;
+                equipmentAsArticle.TotalFlux = selectedLamp.Flux;
+                equipmentAsArticle.Power = selectedLamp.Power;
                 equipmentAsArticle.Lamps.Clear();
-                equipmentAsArticle.Lamps.Add(selectedEquipment.DeepClone());
+                equipmentAsArticle.Lamps.Add(selectedLamp.DeepClone());
 
                 // Passing the lamp's flux with true makes the data sheet use the selected variant
                 // rather than the article's own values.
-                _dataSheetRepository.ExportDataSheet(equipmentAsArticle, selectedEquipment.Flux, true);
+                _dataSheetRepository.ExportDataSheet(equipmentAsArticle, selectedLamp.Flux, true);
             }
             else
             {

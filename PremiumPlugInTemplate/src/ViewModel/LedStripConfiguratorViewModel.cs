@@ -31,7 +31,7 @@ namespace PremiumPlugInTemplate.ViewModel
         /// These are multiplicative flux factors; 1 means no reduction. Each step change resets the
         /// factors that no longer apply.
         /// </summary>
-        private double _fluxReductionfactorProfile = 1;
+        private double _fluxReductionFactorProfile = 1;
 
         private double _fluxReductionFactorCover = 1;
 
@@ -325,7 +325,7 @@ namespace PremiumPlugInTemplate.ViewModel
             // would be taken as a user choice.
             _loading = true;
             ResetProfilesAndCovers();
-            _fluxReductionfactorProfile = 1;
+            _fluxReductionFactorProfile = 1;
             _fluxReductionFactorCover = 1;
 
             LoadStripsContent();
@@ -444,7 +444,7 @@ namespace PremiumPlugInTemplate.ViewModel
             {
                 SelectedItem = null;
                 ProfileImageId = -2000;
-                _fluxReductionfactorProfile = 1;
+                _fluxReductionFactorProfile = 1;
             }
             _currentArticleType = ArticleType.Profile;
             if (SelectedItem != null)
@@ -512,16 +512,16 @@ namespace PremiumPlugInTemplate.ViewModel
             // selected profile. The cover is the first accessory there other than the profile.
             // Only the first combination found for each cover is listed.
             var result = new ObservableCollection<ConfigurationItem>();
-            var articles = _databaseAccess.Articles[_currentArticleId].AccessoryCombis;
-            foreach (var article in articles)
+            var accessoryCombis = _databaseAccess.Articles[_currentArticleId].AccessoryCombis;
+            foreach (var accessoryCombi in accessoryCombis)
             {
-                var accessories = article.Accessories;
+                var accessories = accessoryCombi.Accessories;
                 if (accessories.Count <= 1 || !accessories.Any(a => 
                         a.NodeId == _selectedProfileId)) continue;
                 var cover = accessories.FirstOrDefault(a => !(a.NodeId == _selectedProfileId));
                 if (cover == null || result.Any(x => x.ArticleId == cover.NodeId)) continue;
-                var modLdc = article.ModifiedLdcs.Any(x => x.UsedInArticle.NodeId == _currentArticleId) ?
-                    article.ModifiedLdcs
+                var modLdc = accessoryCombi.ModifiedLdcs.Any(x => x.UsedInArticle.NodeId == _currentArticleId) ?
+                    accessoryCombi.ModifiedLdcs
                         .First(x => x.UsedInArticle.NodeId == _currentArticleId).ModifiedLdcFileId
                     : 0;
                 if (modLdc == 0)
@@ -532,8 +532,8 @@ namespace PremiumPlugInTemplate.ViewModel
                     MouseEnterCommand = new RelayCommand(MouseEnter),
                     MouseEnterLdcCommand = new RelayCommand(MouseEnterLdc),
                     MouseLeaveCommand = new RelayCommand(param => MouseLeave()),
-                    AccessoryCombinationId = article.NodeId,
-                    IdForLdc = article.NodeId
+                    AccessoryCombinationId = accessoryCombi.NodeId,
+                    IdForLdc = accessoryCombi.NodeId
                 };
                 result.Add(confItem);
             }
@@ -572,7 +572,7 @@ namespace PremiumPlugInTemplate.ViewModel
         {
             StripImageId = selectedItem.PictureId;
             ArticleNumber = _selectedStripArticleNumber = selectedItem.ArticleNumber;
-            _fluxReductionfactorProfile = 1;
+            _fluxReductionFactorProfile = 1;
             _fluxReductionFactorCover = 1;
             _currentArticleId = selectedItem.ArticleId;
             _selectedProfileId = 0;
@@ -605,7 +605,7 @@ namespace PremiumPlugInTemplate.ViewModel
             _selectedCoverId = 0;
             var profile =
                 _databaseAccess.Articles[_currentArticleId].Accessories.First(a => a.NodeId == _selectedProfileId);
-            _fluxReductionfactorProfile = profile.FluxCorrectionFactor;
+            _fluxReductionFactorProfile = profile.FluxCorrectionFactor;
             _selectedAccessoryCombinationId = selectedItem.AccessoryCombinationId;
             if (profile.AdditionalInfos.ContainsKey(Configuration.LedStripConfiguratorProfileCoverHeigthAdditionalTextAccessory))
             {
@@ -692,9 +692,9 @@ namespace PremiumPlugInTemplate.ViewModel
                 if (_currentArticleType == ArticleType.Strip)
                     newFlux = divFlux;
                 else if (_currentArticleType == ArticleType.Profile)
-                    newFlux = divFlux * _fluxReductionfactorProfile;
+                    newFlux = divFlux * _fluxReductionFactorProfile;
                 else if (_currentArticleType == ArticleType.Cover)
-                    newFlux = divFlux * _fluxReductionfactorProfile * _fluxReductionFactorCover;
+                    newFlux = divFlux * _fluxReductionFactorProfile * _fluxReductionFactorCover;
 
                 _currentFlux.Add(lampFlux.Key, newFlux);
             }
@@ -934,10 +934,10 @@ namespace PremiumPlugInTemplate.ViewModel
         {
             var luminousGeometryCombis = modifiedArticle.GeometryCombis;
             var modLookup = new Dictionary<int, int>();
-            foreach (var variable in luminousGeometryCombis)
+            foreach (var geometryCombi in luminousGeometryCombis)
             {
-                modLookup.Add(variable.GeometryCombis.First().Geometries.First(x => x is Structure.Equipment).ID,
-                    variable.GeometryCombis.First().Geometries.First(x => x is Structure.LampGeometry).ID);
+                modLookup.Add(geometryCombi.GeometryCombis.First().Geometries.First(x => x is Structure.Equipment).ID,
+                    geometryCombi.GeometryCombis.First().Geometries.First(x => x is Structure.LampGeometry).ID);
             }
 
             foreach (var equipment in modifiedArticle.GetEquipments())

@@ -94,7 +94,7 @@ namespace PremiumPlugInTemplate.ViewModel
             ManufacturerViewModel manufacturerViewModel = Modules.Kernel.GetInstance().Get<ManufacturerViewModel>();
             // The article page is not added to the menu. It is resolved here only so its IFC
             // export progress can be forwarded to Ifc.
-            ArticlePageViewModel articlePageModel = Modules.Kernel.GetInstance().Get<ArticlePageViewModel>();
+            ArticlePageViewModel articlePageViewModel = Modules.Kernel.GetInstance().Get<ArticlePageViewModel>();
 
             // The order of AddViewModel calls is the menu order. Picture search must be added
             // before LoadPictureSearchSubmenu and LoadStartPage, which look it up with First and
@@ -129,7 +129,7 @@ namespace PremiumPlugInTemplate.ViewModel
 
             // Specification search and the article page both report into the same Ifc property.
             specSearchViewModel.IfcExportProgressChanged += (args) => Ifc = args;
-            articlePageModel.IfcExportProgressChanged += (args) => Ifc = args;
+            articlePageViewModel.IfcExportProgressChanged += (args) => Ifc = args;
         }
 
         private void LoadStartPage(INavigationFrameViewModel navigationFrame)

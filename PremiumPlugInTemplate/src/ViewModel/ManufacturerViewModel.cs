@@ -36,13 +36,13 @@ namespace PremiumPlugInTemplate.ViewModel
             {
                 return;
             }
-            ManufacturerInfo managInfo = databaseAccess.GetManufacturerInfo();
+            ManufacturerInfo manufacturerInfo = databaseAccess.GetManufacturerInfo();
 
             // Only the picture at index 0 is used. The manufacturer info and that picture must
             // both exist.
-            if (managInfo != null && managInfo.GetPicture(0) != null)
+            if (manufacturerInfo != null && manufacturerInfo.GetPicture(0) != null)
             {
-                ManufacturerPicture = pictureRepository.GetImageSourceFromFile(managInfo.GetPicture(0).BinaryContent);
+                ManufacturerPicture = pictureRepository.GetImageSourceFromFile(manufacturerInfo.GetPicture(0).BinaryContent);
             }
         }
 

@@ -176,14 +176,13 @@ namespace PremiumPlugInTemplate.ViewModel
             }
             if (selectedItem != null)
             {
-                var navigationFrameModel = selectedItem;
                 // Sub items always have a Parent, set in AddViewModelToSubMenu or ShowArticles.
-                SetColors(selectedItem.Parent.SubElements, navigationFrameModel);
+                SetColors(selectedItem.Parent.SubElements, selectedItem);
                 
                 // open submenu when menu item has subItems
-                if (navigationFrameModel.SubElements.Any())
+                if (selectedItem.SubElements.Any())
                 {
-                    OpenSubMenu(navigationFrameModel);
+                    OpenSubMenu(selectedItem);
                 }
 
                 CollectionViewSource.GetDefaultView(selectedItem.Parent.SubElements).Refresh();
@@ -196,15 +195,15 @@ namespace PremiumPlugInTemplate.ViewModel
                 {    
                     // Items that have child groups show those groups. Leaf items load articles by
                     // parent name and own name.
-                    if (navigationFrameModel.GroupElements != null)
+                    if (selectedItem.GroupElements != null)
                     {
                         ((PictureSearchViewModel) basePictureSearchViewModel).LoadResult(
-                            navigationFrameModel.GroupElements.ToList(), navigationFrameModel);
+                            selectedItem.GroupElements.ToList(), selectedItem);
                     }
                     else
                     {
                         ((PictureSearchViewModel) basePictureSearchViewModel).LoadArticles(
-                            selectedItem.Parent.Name, navigationFrameModel.Name);
+                            selectedItem.Parent.Name, selectedItem.Name);
                     }
                 }
             }

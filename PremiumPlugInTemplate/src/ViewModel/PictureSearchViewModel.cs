@@ -85,7 +85,7 @@ namespace PremiumPlugInTemplate.ViewModel
                     NavigationFrameModel navigationFrameItem = navigationFrameModel.SubElements.First(x => x.Name.Equals(groupElement.Name));
 
                     //Dialog für das Suchergebnis.
-                    var notificationItem = new PictureSearchResultListItem(groupElement.Name, groupElementPicture,
+                    var resultItem = new PictureSearchResultListItem(groupElement.Name, groupElementPicture,
                         //Auf dem Listeneintrag drücken.
                         new RelayCommand((x) =>
                         {
@@ -94,7 +94,7 @@ namespace PremiumPlugInTemplate.ViewModel
                     );
 
                     //Suchergebnis für GUI hinzufügen.
-                    Result.Add(notificationItem);
+                    Result.Add(resultItem);
                 }
         }
         public void LoadArticles(string groupNameLevel1, string groupNameLevel2)
@@ -122,10 +122,10 @@ namespace PremiumPlugInTemplate.ViewModel
                 foreach (Dial.PlugInComponents.Model.Article article in articles)
                 {
                     //Artikel Thumbnail laden.
-                    ImageSource groupElementPicture = _pictureRepository.LoadPicture(article.Picture);
+                    ImageSource articlePicture = _pictureRepository.LoadPicture(article.Picture);
 
                     //Dialog für das Suchergebnis.
-                    var notificationItem = new PictureSearchResultListItem(article.Number + " - " + article.Name, groupElementPicture,
+                    var resultItem = new PictureSearchResultListItem(article.Number + " - " + article.Name, articlePicture,
                         //Auf dem Listeneintrag drücken.
                         new RelayCommand((x) =>
                         {
@@ -140,7 +140,7 @@ namespace PremiumPlugInTemplate.ViewModel
                     Application.Current.Dispatcher.InvokeAsync(() =>
                     {
                         //Suchergebnis für GUI hinzufügen.
-                        result.Add(notificationItem);
+                        result.Add(resultItem);
                     });
                 }
             });

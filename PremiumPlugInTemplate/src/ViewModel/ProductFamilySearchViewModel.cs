@@ -72,14 +72,14 @@ namespace PremiumPlugInTemplate.ViewModel
             // throw.
             IEnumerable<string> letters = items.Select(x => x.Name.ToUpper().Substring(0, 1)).Distinct();
 
-            List<ProductFamilySearchItem> viModelLetters = new List<ProductFamilySearchItem>();
+            List<ProductFamilySearchItem> letterItems = new List<ProductFamilySearchItem>();
 
             foreach (var letter in letters)
             {
-                viModelLetters.Add(new ProductFamilySearchItem(letter, null));
+                letterItems.Add(new ProductFamilySearchItem(letter, null));
             }
 
-            return viModelLetters;
+            return letterItems;
         } 
         #endregion
     }

@@ -595,7 +595,7 @@ namespace PremiumPlugInTemplate.ViewModel
                                         using (backgroundWorker)
                                         {
                                             backgroundWorker.ProgressChanged += backgroundWorker_ProgressChanged;
-                                                _ifcExport.ExportMultipeIfcFiles(SelectedArticles, _databaseAccess.Dba, backgroundWorker,()=> { IfcExportProgressChanged?.Invoke(new IfcExportProgress(){ NumberOfArticles = 5, ProgressMessage = CatalogueResource.IfcExportConnectingMessage, IsVisible = Visibility.Visible}); });
+                                                _ifcExport.ExportMultipleIfcFiles(SelectedArticles, _databaseAccess.Dba, backgroundWorker,()=> { IfcExportProgressChanged?.Invoke(new IfcExportProgress(){ NumberOfArticles = 5, ProgressMessage = CatalogueResource.IfcExportConnectingMessage, IsVisible = Visibility.Visible}); });
                                         }
                                    }
                                    else if (SelectedArticles.Count() >5 )
@@ -611,7 +611,7 @@ namespace PremiumPlugInTemplate.ViewModel
                                              {
                                                   backgroundWorker.ProgressChanged +=
                                                        backgroundWorker_ProgressChanged;
-                                                  _ifcExport.ExportMultipeIfcFiles(SelectedArticles, _databaseAccess.Dba,
+                                                  _ifcExport.ExportMultipleIfcFiles(SelectedArticles, _databaseAccess.Dba,
                                                        backgroundWorker, () => { IfcExportProgressChanged?.Invoke(new IfcExportProgress() { NumberOfArticles = 5, ProgressMessage = CatalogueResource.IfcExportConnectingMessage, IsVisible = Visibility.Visible }); });
                                              }
                                         }
@@ -1054,9 +1054,9 @@ namespace PremiumPlugInTemplate.ViewModel
           /// </summary>
           public void SearchForText1(object param)
           {
-               string myString = param as string;
+               string searchText = param as string;
                Initialize();
-               TextBox1Value = myString;
+               TextBox1Value = searchText;
                OnSearchCriteriaChanged();
           }
 
@@ -1070,9 +1070,9 @@ namespace PremiumPlugInTemplate.ViewModel
 
           public void SearchForText2(object param)
           {
-               string myString = param as string;
+               string searchText = param as string;
                Initialize();
-               TextBox2Value = myString;
+               TextBox2Value = searchText;
                OnSearchCriteriaChanged();
           }
           #endregion
