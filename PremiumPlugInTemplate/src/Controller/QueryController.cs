@@ -92,8 +92,8 @@ namespace PremiumPlugInTemplate.Controller
 		{
 			// Efficacy falls into 10 lm/W bands. For example, 1500 lm at 18 W is 83.3, giving "80
 			// - 89 lm/W". Sorting on the raw ratio keeps the bands ascending.
-			return (from a in articles.OrderBy((Article a) => (double)a.Flux / (double)a.Power)
-				select $"{(int)((double)a.Flux / (double)a.Power / 10.0) * 10} - {((int)((double)a.Flux / (double)a.Power / 10.0) + 1) * 10 - 1} lm/W").Distinct().ToList();
+			return (from a in articles.OrderBy((Article a) => a.Flux / a.Power)
+				select $"{(int)(a.Flux / a.Power / 10.0) * 10} - {((int)(a.Flux / a.Power / 10.0) + 1) * 10 - 1} lm/W").Distinct().ToList();
 		}
 
 		public IList<string> NumberOfLightSources(IList<Article> articles)

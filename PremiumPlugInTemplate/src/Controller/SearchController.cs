@@ -80,7 +80,7 @@ namespace PremiumPlugInTemplate.Controller
         public List<GroupElement> GetGroupElements(string group, List<Article> articles)
         {
 
-            return articles.SelectMany(a => a.Groups != null && a.Groups.ContainsKey(group) ? a.Groups[group.ToString()].Elements.Values : new List<GroupElement>()).Distinct().OrderBy(x => x.SortNo).ThenBy(x => x.Name).ToList();
+            return articles.SelectMany(a => a.Groups != null && a.Groups.ContainsKey(group) ? a.Groups[group].Elements.Values : new List<GroupElement>()).Distinct().OrderBy(x => x.SortNo).ThenBy(x => x.Name).ToList();
         }
 
         /// <summary>
@@ -113,12 +113,11 @@ namespace PremiumPlugInTemplate.Controller
         }
 
         /// <summary>
-        /// First throws InvalidOperationException if no level-1 element has this name. Cast throws
-        /// if UsedInArticles holds anything that is not an Article.
+        /// First throws InvalidOperationException if no level-1 element has this name.
         /// </summary>
         public List<GroupElement> GetLevel2Elements(string groupNameLevel1)
         {
-            List<Article> articlesLevel1 = _databaseAccess.Groups[_level1Group].Elements.Values.First(e => e.Name.Equals(groupNameLevel1)).UsedInArticles.Cast<Article>().ToList();
+            List<Article> articlesLevel1 = _databaseAccess.Groups[_level1Group].Elements.Values.First(e => e.Name.Equals(groupNameLevel1)).UsedInArticles.ToList();
 
             return GetGroupElements(_level2Group, articlesLevel1);
         }
@@ -147,10 +146,10 @@ namespace PremiumPlugInTemplate.Controller
             }
             else
             {
-                articles1 = _databaseAccess.Groups[_level1Group].Elements.Values.First(e => e.Name.Equals(groupNameLevel1)).UsedInArticles.Cast<Article>().ToList();
+                articles1 = _databaseAccess.Groups[_level1Group].Elements.Values.First(e => e.Name.Equals(groupNameLevel1)).UsedInArticles.ToList();
             }
             
-            var articles2 = _databaseAccess.Groups[_level2Group].Elements.Values.First(e => e.Name.Equals(groupNameLevel2)).UsedInArticles.Cast<Article>().ToList();
+            var articles2 = _databaseAccess.Groups[_level2Group].Elements.Values.First(e => e.Name.Equals(groupNameLevel2)).UsedInArticles.ToList();
             // Intersect compares Article equality, not Number, and it also drops duplicate entries
             // from articles1.
             return articles1.Intersect(articles2).OrderBy(x => x.SortNo).ThenBy(x => x.Name).ThenBy(x => x.Number).ToList();

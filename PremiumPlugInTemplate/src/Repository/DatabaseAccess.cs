@@ -376,7 +376,7 @@ namespace PremiumPlugInTemplate.Repository
                     }
                     else
                     {
-                        var article = specSearchArticle.BaseArticle as Article;
+                        var article = specSearchArticle.BaseArticle;
                         var structureArticle =
                             Dba.GetLuminaireUsingFileCache(article.NodeId, _languageController.LanguageId).Clone() as Structure.Article;
                         articles.Add(structureArticle);

@@ -63,7 +63,7 @@ namespace PremiumPlugInTemplate.ViewModel
         #region Private members
         private void OpenProductFamilyPage(Dial.PlugInComponents.Model.GroupElement groupElement)
         {
-            _navigationFrameViewModel.ShowArticles(groupElement.UsedInArticles.Select(x => x as Dial.PlugInComponents.Model.Article).ToList());
+            _navigationFrameViewModel.ShowArticles(groupElement.UsedInArticles.ToList());
         }
 
         private List<ProductFamilySearchItem> GetLetters(List<ProductFamilySearchItem> items)

@@ -524,8 +524,7 @@ namespace PremiumPlugInTemplate.ViewModel
                     {
                          // At most the first ten selected rows are used by every multi-selection
                          // command. Any more are dropped without notice.
-                         var selArt = ((System.Collections.IList)o).Cast<SpecSearchArticle>().Take(10);
-                         SelectedArticles = selArt;
+                         SelectedArticles = ((System.Collections.IList)o).Cast<SpecSearchArticle>().Take(10);
                     });
                }
           }
@@ -642,7 +641,7 @@ namespace PremiumPlugInTemplate.ViewModel
                 var currentProgress = e.ProgressPercentage;
                 var numberOfArticles = (int)e.UserState;
             
-               if (e.ProgressPercentage <= (int)e.UserState)
+               if (currentProgress <= numberOfArticles)
                {
                    IfcButtonEnabled = false;
                 // The "\\" in this normal string literal is a single backslash in the text.
