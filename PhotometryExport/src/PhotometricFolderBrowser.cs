@@ -188,7 +188,7 @@ namespace PhotometryExport
             Close();
         }
 
-        private void ExportWindow_FormClosing(object sender, FormClosingEventArgs e)
+        private void PhotometricFolderBrowser_FormClosing(object sender, FormClosingEventArgs e)
         {
             // This runs on every close, including Cancel. IES wins if both are checked, and
             // AutoSelect results only when neither radio button is checked.
