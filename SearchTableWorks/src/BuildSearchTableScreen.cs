@@ -53,7 +53,7 @@ namespace SearchTableWorks
             m_SearchTableManager.OnProgressChanged += m_SearchTableManager_OnProgressChanged;
             m_SearchTableManager.OnFinished += m_SearchTableManager_OnFinished;
 
-            this.Shown += new EventHandler(ProgressScreen_Shown);
+            this.Shown += new EventHandler(BuildSearchTableScreen_Shown);
         }
 
         public bool OverrideExisting { get; set; }
@@ -70,7 +70,7 @@ namespace SearchTableWorks
         /// Missing language texts are filled before the build starts, so the build reads complete
         /// rows.
         /// </summary>
-        protected void ProgressScreen_Shown(object sender, EventArgs e)
+        protected void BuildSearchTableScreen_Shown(object sender, EventArgs e)
         {
             FillMissingLanguageInfos();
             // The remaining time is measured from the start of the build.
@@ -129,7 +129,7 @@ namespace SearchTableWorks
         /// Only a build that succeeded closes without a prompt. No is the default button, and it keeps
         /// the dialog open.
         /// </summary>
-        private void ProgressScreen_FormClosing(object sender, FormClosingEventArgs e)
+        private void BuildSearchTableScreen_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (this.DialogResult != DialogResult.OK)
             {
@@ -260,7 +260,7 @@ namespace SearchTableWorks
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Creating search table...";
             this.Load += new System.EventHandler(this.BuildSearchTableScreen_Load);
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ProgressScreen_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.BuildSearchTableScreen_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
